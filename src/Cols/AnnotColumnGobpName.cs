@@ -1,0 +1,18 @@
+using BaseLibS.Parse.Uniprot;
+using BaseLibS.Util;
+using PerseusApi.Generic;
+using Utils.Parsing.Misc;
+
+namespace PerseusLibS.Cols {
+    /// <summary>
+    /// Same GO biological process hits as the GOBP column, but written as term names through Gopa.
+    /// </summary>
+    internal class AnnotColumnGobpName : PerseusAnnotationColumn {
+        public override string Title => "GOBP name";
+        public override AnnotType Type => AnnotType.Multi;
+
+        public override string GetValue(UniprotEntry entry, IAnnotationInfo uaf) {
+            return StringUtils.Concat(separator, uaf.Gopa.GetNames(GetGo(entry, uaf, Namespace.BiologicalProcess)));
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using BaseLibS.Parse.Uniprot;
+using BaseLibS.Util;
+using PerseusApi.Generic;
+
+namespace PerseusLibS.Cols {
+    /// <summary>
+    /// Joins the entry's isoform ids with the shared separator after Cleanup has filtered them.
+    /// </summary>
+    internal class AnnotColumnIsoformIds : PerseusAnnotationColumn {
+        public override string Title => "Isoform ID";
+        public override AnnotType Type => AnnotType.Text;
+
+        public override string GetValue(UniprotEntry entry, IAnnotationInfo uaf) {
+            return StringUtils.Concat(separator, Cleanup(entry.IsoformId));
+        }
+    }
+}
