@@ -3,7 +3,6 @@ using PerseusLibS.Workflow;
 using System.IO;
 using PerseusApi.Image;
 using BaseLibS.Api;
-using BaseLibS.Api.Generic;
 using BaseLibS.Graph;
 using Utils;
 using Utils.Serialization;
@@ -19,7 +18,6 @@ using System.Linq;
 using PerseusLibS.Data.Matrix;
 using PerseusLibS.Data.Network;
 using PerseusLibS.Data.Image;
-using PerseusLibS.Utils;
 using System.Runtime.Serialization.Formatters.Binary;
 using PerseusApi.Sequence;
 using PerseusApi.Document;
@@ -28,7 +26,6 @@ using BaseLibS.Parse;
 using System.Diagnostics;
 using PerseusApi.Utils;
 using BaseLibS.Drawing;
-using BaseLibS.Num.Vector;
 
 namespace PerseusLibS {
     public static class PerseusConstants {

@@ -144,6 +144,15 @@ namespace PerseusLibS.Data
             return result;
         }
 
+        public override MergeWithMatrixNode CreateMergeWithMatrixNode(int numSupplTables)
+        {
+            var result = new MergeWithMatrixNode(numSupplTables);
+            result.FillColor = Color2.FromArgb(255, 240, 255, 240);
+            result.LineColor = Color2.ForestGreen;
+            result.DataType = DataType;
+            return result;
+        }
+
         public override void ExportAction(IExport export, Parameters parameters, ProcessInfo pinfo)
         {
             ((IDocumentExport) export).Export(parameters, this, pinfo);
@@ -203,6 +212,22 @@ namespace PerseusLibS.Data
             // The returned object must derive from InternalData, or this cast throws.
             InternalData result = (InternalData) ((IDocumentMultiProcessing) processing).ProcessData(CastData(data), parameters, ref supplMats,
                 ref supplDocs, pinfo);
+            supplMats = supplMats ?? new IMatrixData[0];
+            supplDocs = supplDocs ?? new IDocumentData[0];
+            supplData = supplMats.Concat<IData>(supplDocs.Cast<IData>()).ToArray();
+            return result;
+        }
+
+        /// <summary>
+        /// Works on data, which must be a document, rather than on this instance. Supplementary
+        /// tables follow the same null-to-empty rule as ProcessingAction.
+        /// </summary>
+        public override InternalData MergeWithMatrixAction(IMergeWithMatrix processing, InternalData data, IMatrixData inMatrix, Parameters parameters, ProcessInfo pinfo, out IData[] supplData)
+        {
+            IMatrixData[] supplMats = null;
+            IDocumentData[] supplDocs = null;
+            InternalData result = (InternalData) ((IDocumentMergeWithMatrix) processing).ProcessData((IDocumentData) data, inMatrix, parameters,
+                ref supplMats, ref supplDocs, pinfo);
             supplMats = supplMats ?? new IMatrixData[0];
             supplDocs = supplDocs ?? new IDocumentData[0];
             supplData = supplMats.Concat<IData>(supplDocs.Cast<IData>()).ToArray();
@@ -322,6 +347,29 @@ namespace PerseusLibS.Data
         }
 
         public override DataType DataType { get { return DataType.Document;} }
+
+        /// <summary>
+        /// Equal when the runtime types match, the annotation rows and columns are equal and the
+        /// text blocks agree in text, header and type, in order.
+        /// </summary>
+        public override bool Equals(IData other)
+        {
+            if (other == null || other.GetType() != GetType())
+            {
+                return false;
+            }
+            DocumentData otherData = (DocumentData)other;
+            return Equals(otherData) && ListEquals(Text, otherData.Text) && ListEquals(Header, otherData.Header) &&
+                   ListEquals(Type, otherData.Type);
+        }
+
+        /// <summary>
+        /// Two null lists are equal; a null and a non-null list are not.
+        /// </summary>
+        private static bool ListEquals<T>(List<T> a, List<T> b)
+        {
+            return a == null || b == null ? a == b : a.SequenceEqual(b);
+        }
 
         /// <summary>
         /// Takes an IList so that both arrays and lists can be passed. An empty input gives an

@@ -10,7 +10,6 @@ using PerseusLibS.Data.Network;
 using PerseusLibS.Workflow;
 using PerseusApi.Network;
 using PerseusApi.Matrix;
-using PerseusApi.Text;
 
 namespace PerseusLibS.Data
 {

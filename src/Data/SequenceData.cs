@@ -184,6 +184,13 @@ namespace PerseusLibS.Data
             return (InternalData)((ISequenceMultiProcessing)processing).ProcessData(CastData(data), parameters, ref supplData, pinfo);
         }
 
+        public override InternalData MergeWithMatrixAction(IMergeWithMatrix processing, InternalData data, IMatrixData inMatrix, Parameters parameters, ProcessInfo pinfo, out IData[] supplTables)
+        {
+            supplTables = null;
+            // Works on data, which must be an ISequenceData, rather than on this instance.
+            return (InternalData)((ISequenceMergeWithMatrix)processing).ProcessData((ISequenceData)data, inMatrix, parameters, ref supplTables, pinfo);
+        }
+
         internal override ExportNode CreateExportNode()
         {
             return new ExportNode(Id)
@@ -294,6 +301,41 @@ namespace PerseusLibS.Data
         }
 
         public override DataType DataType { get { return DataType.Unknown; } }
+
+        /// <summary>
+        /// Equal when the runtime types match, the annotation rows and columns are equal and both
+        /// hold the same sequence entries in the same order: same sequences, ids and annotation
+        /// columns.
+        /// </summary>
+        public override bool Equals(IData other)
+        {
+            if (other == null || other.GetType() != GetType())
+            {
+                return false;
+            }
+            SequenceData otherData = (SequenceData)other;
+            if (!Equals(otherData) || SequenceType != otherData.SequenceType || sequences.Count != otherData.sequences.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < sequences.Count; i++)
+            {
+                SequenceInfo a = sequences[i];
+                SequenceInfo b = otherData.sequences[i];
+                if (a.AlignmentCount != b.AlignmentCount || !a.Equals((IDataWithAnnotationColumns)b))
+                {
+                    return false;
+                }
+                for (int j = 0; j < a.AlignmentCount; j++)
+                {
+                    if (a.GetSequenceAt(j, false) != b.GetSequenceAt(j, false) || a.GetIdAt(j) != b.GetIdAt(j))
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
 
         /// <summary>
         /// Every input must implement ISequenceData, otherwise the cast throws; an empty list gives

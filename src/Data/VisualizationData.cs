@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BaseLibS.Graph;
 using PerseusApi.Generic;
 using PerseusApi.Network;
+using PerseusLibS.Workflow;
 
 namespace PerseusLibS.Data
 {
@@ -68,6 +69,24 @@ namespace PerseusLibS.Data
         public INetworkInfo CreateNetworkInfo(IGraph graph, IDataWithAnnotationColumns nodeTable, Dictionary<INode, int> nodeIndex, IDataWithAnnotationColumns edgeTable, Dictionary<IEdge, int> edgeIndex, string name)
         {
             return new Network.NetworkInfo(graph, nodeTable, nodeIndex, edgeTable, edgeIndex, name);
+        }
+
+        public DataNode CreateDataNode()
+        {
+            return new VisualizationDataNode(this);
+        }
+
+        public WorkflowEdge CreateWorkflowEdge()
+        {
+            return new WorkflowEdge { DataType = DataType.Visualization };
+        }
+
+        /// <summary>
+        /// Drops the wrapped result; Id and metadata stay.
+        /// </summary>
+        public void Clear()
+        {
+            Result = null;
         }
     }
 }

@@ -151,7 +151,7 @@ namespace PerseusLibS.Workflow
 		{
 			Pen2 p = Pens2.Orange;
 			Font2 f = new Font2("Arial", 8);
-			Brush2 b = new Brush2((status == DataNodeStatus.NotStarted) ? Color2.LightGray : Color2.FromArgb(FillColor.ToArgb()));
+			Brush2 b = new Brush2((status == DataNodeStatus.NotCalculated) ? Color2.LightGray : Color2.FromArgb(FillColor.ToArgb()));
 			var linePen = new Pen2(Color2.FromArgb(LineColor.ToArgb()));
 			if (HasAnalysis)
 			{

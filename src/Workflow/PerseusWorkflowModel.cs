@@ -26,8 +26,6 @@ using BaseLibS.Api;
 using PerseusApi.Document;
 using PerseusLibS.Persistence;
 using System.Runtime.Serialization;
-using BaseLibS.Dev.Client;
-using BaseLibS.Data;
 
 namespace PerseusLibS.Workflow
 {

@@ -40,10 +40,10 @@ namespace PerseusLibS.Workflow
             return new Dictionary<DataType, Brush2>
             {
                 {DataType.Matrix, new Brush2(Color2.FromArgb(PerseusConstants.matrixLineColor.ToArgb()))},
-                {DataType.Sequences, new Brush2(Color2.FromArgb(PerseusConstants.sequenceLineColor.ToArgb())) },
+                {DataType.Sequence, new Brush2(Color2.FromArgb(PerseusConstants.sequenceLineColor.ToArgb())) },
                 {DataType.Network, new Brush2(Color2.FromArgb(PerseusConstants.networkLineColor.ToArgb()))},
                 {DataType.Document, new Brush2(Color2.FromArgb(PerseusConstants.documentLineColor.ToArgb()))},
-                {DataType.Images, new Brush2(Color2.FromArgb(PerseusConstants.imageLineColor.ToArgb()))}
+                {DataType.Image, new Brush2(Color2.FromArgb(PerseusConstants.imageLineColor.ToArgb()))}
             };
         }
 

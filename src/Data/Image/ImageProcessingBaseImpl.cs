@@ -1,4 +1,3 @@
-using BaseLibS.Api.Generic;
 using BaseLibS.Api.Image;
 using BaseLibS.Drawing;
 using BaseLibS.Graph;

@@ -9,7 +9,6 @@ using BaseLibS.Param;
 using PerseusApi.Document;
 using PerseusApi.Generic;
 using PerseusApi.Matrix;
-using PerseusLibS.Data.Document;
 using PerseusLibS.Workflow;
 
 namespace PerseusLibS.Data.Matrix {
@@ -64,7 +63,7 @@ namespace PerseusLibS.Data.Matrix {
                    Quality.Equals(mdata.Quality) &&
                    IsImputed.Equals(mdata.IsImputed);
         }
-        public override DataType DataType => DataType.MainMatrix;
+        public override DataType DataType => DataType.Matrix;
 
         /// <summary>
         /// Falls back to the annotation row count while Values is null or uninitialized, so an
@@ -243,6 +242,19 @@ namespace PerseusLibS.Data.Matrix {
             // Every input must be an IMatrixData. CastData throws InvalidCastException on the
             // first element that is not.
             var res = (InternalData)((IMatrixMultiProcessing)processing).ProcessData(CastData(data), parameters, ref suppliedMatrices, ref suppliedDocuments, pinfo);
+            supplData = (suppliedMatrices ?? new IMatrixData[0]).Concat((suppliedDocuments ?? new IDocumentData[0]).Cast<IData>()).ToArray();
+            return res;
+        }
+
+        /// <summary>
+        /// The processor writes into a clone of data, so the data held in the repository stays
+        /// unchanged; the clone is returned.
+        /// </summary>
+        public override InternalData MergeWithMatrixAction(IMergeWithMatrix processing, InternalData data, IMatrixData inMatrix, Parameters parameters, ProcessInfo pinfo, out IData[] supplData) {
+            IMatrixData[] suppliedMatrices = null;
+            IDocumentData[] suppliedDocuments = null;
+            var res = (InternalData)data.Clone();
+            ((IMatrixMergeWithMatrix)processing).ProcessData((IMatrixData)res, inMatrix, parameters, ref suppliedMatrices, ref suppliedDocuments, pinfo);
             supplData = (suppliedMatrices ?? new IMatrixData[0]).Concat((suppliedDocuments ?? new IDocumentData[0]).Cast<IData>()).ToArray();
             return res;
         }

@@ -1,0 +1,16 @@
+// Stand-in for the outside library PerseusApi.Generic: an activity that makes one data item from several.
+using BaseLibS.Api;
+
+namespace PerseusApi.Generic {
+    public interface IMultiProcessing : IActivityWithHeading {
+        /// <summary>
+        /// How many supplementary tables the activity produces besides its main output.
+        /// </summary>
+        int NumSupplTables { get; }
+
+        /// <summary>
+        /// How many documents the activity produces besides its main output.
+        /// </summary>
+        int NumDocuments { get; }
+    }
+}
