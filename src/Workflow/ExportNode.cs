@@ -49,8 +49,7 @@ namespace PerseusLibS.Workflow
 			// Export runs with a single thread.
 			processInfo = new ProcessInfo(wm.settings, status1, progress, 1);
 			var export = PerseusConstants.CreateExport(Name, DataType);
-			InternalData dataIn = null;
-			// Only image and matrix data are read; any other input type leaves dataIn null.
+			InternalData dataIn = (InternalData)wm.dataRepository[DataInId];
 			if (wm.dataRepository[DataInId] is ImageData)
 			{
 				dataIn = GetdataInImage(wm.dataRepository);
