@@ -101,8 +101,9 @@ namespace PerseusLibS.Cols {
                     return "Numerical";
                 case AnnotType.Text:
                     return "Text";
+                case AnnotType.Multi:
+                    return "Multi";
                 default:
-                    // Only the three listed types are mapped; any other value throws.
                     throw new System.Exception("Never get here.");
             }
         }
