@@ -96,7 +96,7 @@ namespace PerseusLibS {
         }
 
         public static void StartNewInstance() {
-            ProcessStartInfo startInfo = new ProcessStartInfo("Perseus.exe", "") {
+            ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Perseus.exe"), "") {
                 WindowStyle = ProcessWindowStyle.Hidden
             };
             var process = new Process() {StartInfo = startInfo};
