@@ -313,7 +313,7 @@ namespace PerseusLibS {
                 case DataType.Document:
                     return GetPluginByName<IDocumentProcessing>(name);
                 case DataType.Image:
-                    return GetPluginByName<IImageProcessing>(name);
+                    return GetImageProcessing(name);
                 case DataType.Network:
                     return (IProcessing)GetPluginByName<INetworkActivity>(name);
                 default:

@@ -116,12 +116,16 @@ namespace PerseusLibS.Data.Image
 
         protected override IImageProcessingBase ProcessingBase => proc;
 
-        /// <summary>
-        /// The body is empty, so calling this leaves the data unchanged.
-        /// </summary>
         public override void ProcessData(IImageData mdata, Parameters param, ref IData[] supplTables,
             ProcessInfo processInfo)
         {
+            for (int i = 0; i < mdata.Count; i++)
+            {
+                for (int j = 0; j < mdata[i].SessionCount; j++)
+                {
+                    proc.ProcessData(mdata[i].GetSessionAt(j), param, processInfo);
+                }
+            }
         }
     }
 
@@ -136,12 +140,13 @@ namespace PerseusLibS.Data.Image
 
         protected override IImageProcessingBase ProcessingBase => proc;
 
-        /// <summary>
-        /// The body is empty, so calling this leaves the data unchanged.
-        /// </summary>
         public override void ProcessData(IImageData mdata, Parameters param, ref IData[] supplTables,
             ProcessInfo processInfo)
         {
+            for (int i = 0; i < mdata.Count; i++)
+            {
+                proc.ProcessData(mdata[i], param, processInfo);
+            }
         }
     }
 }
