@@ -304,14 +304,17 @@ namespace PerseusLibS.Data
         }
 
         /// <summary>
-        /// The clone gets a fresh serial id from the parameterless constructor. The name, text,
-        /// header and type are not copied here; only what Clone(InternalDataWithAnnotationColumns)
-        /// fills is carried over.
+        /// The clone gets a fresh serial id from the parameterless constructor. The name is not
+        /// copied here; the text, header and type lists are copied besides what
+        /// Clone(InternalDataWithAnnotationColumns) fills.
         /// </summary>
         public override object Clone()
         {
             DocumentData clone = new DocumentData();
             Clone(clone);
+            clone.Text = Text?.ToList();
+            clone.Header = Header?.ToList();
+            clone.Type = Type?.ToList();
             return clone;
         }
 
@@ -323,6 +326,9 @@ namespace PerseusLibS.Data
         {
             DocumentData idataClone = new DocumentData(id);
             Clone(idataClone);
+            idataClone.Text = Text?.ToList();
+            idataClone.Header = Header?.ToList();
+            idataClone.Type = Type?.ToList();
             return idataClone;
         }
 

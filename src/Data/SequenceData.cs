@@ -165,13 +165,13 @@ namespace PerseusLibS.Data
         }
 
         /// <summary>
-        /// The output matrix is created through CreateNewInstance, which here returns a
-        /// SequenceData; the cast to IMatrixData holds only if that call yields a matrix type.
+        /// The output matrix is created through CreateNewInstance(DataType.Matrix) and filled in
+        /// place by the plug-in.
         /// </summary>
         internal override IMatrixData ToMatrixAction(IToMatrix processing, Parameters parameters, ProcessInfo pinfo, out IData[] supplData)
         {
             supplData = null;
-            IMatrixData outData = (IMatrixData)CreateNewInstance();
+            IMatrixData outData = (IMatrixData)CreateNewInstance(DataType.Matrix);
             ((ISequenceToMatrix)processing).ProcessData(this, outData, parameters, ref supplData, pinfo);
             return outData;
         }
@@ -210,8 +210,6 @@ namespace PerseusLibS.Data
 
         public override WorkflowEdge CreateWorkflowEdge()
         {
-            // The edge is tagged as Sequence, while the DataType property of this class returns
-            // Unknown, so nodes and edges built here carry different types.
             return new WorkflowEdge() { DataType = DataType.Sequence };
         }
 
@@ -300,7 +298,7 @@ namespace PerseusLibS.Data
         {
         }
 
-        public override DataType DataType { get { return DataType.Unknown; } }
+        public override DataType DataType { get { return DataType.Sequence; } }
 
         /// <summary>
         /// Equal when the runtime types match, the annotation rows and columns are equal and both
@@ -394,7 +392,7 @@ namespace PerseusLibS.Data
 
         public char GetLetterAt(int seqInd, int position)
         {
-            return '0';
+            return sequences[seqInd].ToString()[position];
         }
 
         public string[] GetSequences(bool aligned)

@@ -15,6 +15,12 @@ namespace PerseusApi.Sequence {
         void AddSequence(string sequence, string name, string description);
 
         List<string> ColumnNames { get; set; }
+        List<string> ColumnDescriptions { get; set; }
         int ColumnCount { get; }
+
+        /// <summary>
+        /// Keeps the given columns with their sequences, in the given order.
+        /// </summary>
+        void ExtractColumns(int[] columns);
     }
 }
