@@ -178,7 +178,7 @@ namespace PerseusLibS {
             return stream;
         }
 
-        public static bool GuessCsv(string text) { return false; }
+        public static bool GuessCsv(string text) { string line = new StringReader(text).ReadLine() ?? ""; return line.Contains(",") && !line.Contains("\t"); }
 
         public static int GetRowCount(string text, int[] mainColIndices, List<Tuple<Relation[], int[], bool>> filters,char separator)
         {

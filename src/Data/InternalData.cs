@@ -18,7 +18,7 @@ namespace PerseusLibS.Data
     /// nodes, and each subclass routes the plugin calls to its own typed interfaces.
     /// </summary>
     [Serializable]
-    public abstract class InternalData : IData2
+    public abstract class InternalData : IData2, ICloneable
     {
         public int Id { get; set; }
         public string Name { get; set; }

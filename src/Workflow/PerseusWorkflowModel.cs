@@ -755,6 +755,8 @@ namespace PerseusLibS.Workflow
             };
             edges.Add(dataEdge);
             edges.Add(matrixEdge);
+            dataNode1.AddEdgeToOutput(dataEdge, 0);
+            dataNode2.AddEdgeToOutput(matrixEdge, 0);
             procNode.SetEdgeToInput(dataEdge, 0);
             procNode.SetEdgeToInput(matrixEdge, 1);
 

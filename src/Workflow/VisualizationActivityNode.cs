@@ -32,45 +32,43 @@ namespace PerseusLibS.Workflow
             return DataType.Visualization;
         }
 
-        internal void Visualize(Parameters parameters1, Action<IData2> addData, Action invalidateGraphics,
-            Action<string> errMsg, Action<string> status1, Action<int> progress, PerseusWorkflowModel wm)
+        internal void Visualize(Action invalidateGraphics, Action<string> errMsg, Action<string> status1,
+            Action<int> progress, PerseusWorkflowModel wm)
         {
-            VisualizationData result;
             // In debug builds exceptions are not caught, so they surface where they are thrown.
             if (BuildType.debug)
             {
-                if (!TryVisualize(parameters1, out result, invalidateGraphics, errMsg, status1, progress, wm))
-                    return;
+                TryVisualize(invalidateGraphics, errMsg, status1, progress, wm);
+                return;
             }
-            else
-                try
-                {
-                    if (!TryVisualize(parameters1, out result, invalidateGraphics, errMsg, status1, progress, wm))
-                        return;
-                }
-                catch (Exception e)
-                {
-                    // A thread abort is a cancellation, so no error is reported and no cleanup is
-                    // done here.
-                    if (e is ThreadAbortException)
-                        return;
-                    errMsg(e.Message + "\t" + e.StackTrace);
-                    cleanup();
-                    invalidateGraphics();
+            try
+            {
+                TryVisualize(invalidateGraphics, errMsg, status1, progress, wm);
+            }
+            catch (Exception e)
+            {
+                // A thread abort is a cancellation, so no error is reported.
+                if (e is ThreadAbortException)
                     return;
-                }
-            addData(result);
+                errMsg(e.Message + "\t" + e.StackTrace);
+                cleanup();
+                invalidateGraphics();
+            }
         }
 
-        private bool TryVisualize(Parameters parameters1, out VisualizationData result, Action invalidate,
-            Action<string> errMsg, Action<string> status1, Action<int> progress, PerseusWorkflowModel wm)
+        /// <summary>
+        /// The result keeps the id VisualizationData gives it and stays out of the data repository,
+        /// whose ids come from the workflow serial: it lives in the data node under output 0. On a
+        /// rerun that node is refilled and keeps its id.
+        /// </summary>
+        private void TryVisualize(Action invalidate, Action<string> errMsg, Action<string> status1,
+            Action<int> progress, PerseusWorkflowModel wm)
         {
-            if (parameters1 == null)
+            if (parameters == null)
             {
-                result = null;
                 cleanup();
                 invalidate();
-                return false;
+                return;
             }
             var start = DateTime.Now;
             status = ActivityNodeStatus.Running;
@@ -78,64 +76,48 @@ namespace PerseusLibS.Workflow
             var visualization = PerseusConstants.CreateVisualization(Name);
             // Every id must be in the repository, otherwise the lookup throws.
             IData[] dataIn = dataInIds.Select(id => (IData) wm.dataRepository[id]).ToArray();
-            processInfo = new ProcessInfo(wm.settings, status1, progress, visualization.GetMaxThreads(parameters1));
-            // The repository keys all data by id, so the result takes its id from the workflow
-            // serial that the other data use rather than from the visualization counter alone.
-            result = new VisualizationData(visualization.Visualize(dataIn, parameters1, processInfo))
-            {
-                Id = ++PerseusWorkflowModel.serial
-            };
-            return TryFinishVisualization(result, invalidate, start, errMsg, wm);
-        }
-
-        /// <summary>
-        /// Like TryFinish for visualization results: reports an error set by the process, or marks
-        /// the node Done and attaches the result node, or on a rerun refills the attached node, whose
-        /// id the result then takes.
-        /// </summary>
-        private bool TryFinishVisualization(VisualizationData data, Action invalidate, DateTime t,
-            Action<string> errMsg, PerseusWorkflowModel wm)
-        {
+            processInfo = new ProcessInfo(wm.settings, status1, progress, visualization.GetMaxThreads(parameters));
+            var result = new VisualizationData(visualization.Visualize(dataIn, parameters, processInfo));
             if (!string.IsNullOrEmpty(processInfo.ErrString))
             {
                 errMsg(processInfo.ErrString);
                 cleanup();
                 invalidate();
-                return false;
+                return;
             }
             status = ActivityNodeStatus.Done;
-            timeSpan = DateTime.Now - t;
+            timeSpan = DateTime.Now - start;
             if (outputEdges[0].Count > 0)
             {
-                var nodeToFill = (DataNode) outputEdges[0][0].ToNode;
-                data.Id = nodeToFill.id;
-                nodeToFill.status = DataNodeStatus.Done;
+                var node = (VisualizationDataNode) outputEdges[0][0].ToNode;
+                result.Id = node.id;
+                node.data = result;
+                node.status = DataNodeStatus.Done;
             }
             else
             {
-                DataNode node = data.CreateDataNode();
+                DataNode node = result.CreateDataNode();
                 node.X = X;
                 node.Y = Y + Height + 19;
-                WorkflowEdge edgeOut = data.CreateWorkflowEdge();
-                AddEdgeToOutput(edgeOut, 0);
-                edgeOut.FromNode = this;
-                edgeOut.FromOutputIndex = 0;
-                edgeOut.ToNode = node;
-                edgeOut.ToInputIndex = 0;
-                node.SetEdgeToInput(edgeOut, 0);
+                WorkflowEdge edge = result.CreateWorkflowEdge();
+                AddEdgeToOutput(edge, 0);
+                edge.FromNode = this;
+                edge.ToNode = node;
+                node.SetEdgeToInput(edge, 0);
                 node.EnsureOutput(0);
                 wm.AddNode(node);
-                wm.edges.Add(edgeOut);
+                wm.edges.Add(edge);
             }
             invalidate();
-            return true;
         }
 
+        /// <summary>
+        /// The result does not go through addData, which would file it in the data repository.
+        /// </summary>
         public override void Start(Action invalidateGraphics, Action<string> errMsg, Action<IData2> addData,
             Action<string> status1, Action<int> progress, PerseusWorkflowModel wm)
         {
-            thread = new Thread(() =>
-                Visualize(parameters, addData, invalidateGraphics, errMsg, status1, progress, wm));
+            thread = new Thread(() => Visualize(invalidateGraphics, errMsg, status1, progress, wm));
             thread.Start();
             // Start returns only after the visualization thread has finished.
             thread.Join();

@@ -10,11 +10,17 @@ namespace PerseusLibS.Workflow
     [Serializable]
     public class VisualizationDataNode : DataNode
     {
+        /// <summary>
+        /// The result itself: visualization results are kept here, not in the data repository.
+        /// </summary>
+        public VisualizationData data;
+
         private VisualizationDataNode() { }
 
         public VisualizationDataNode(VisualizationData data)
             : base(data.Id, data.DataType2, data.WorkflowImage, data.TypeName)
         {
+            this.data = data;
             FillColor = Color2.FromArgb(255, 240, 255, 240);
             LineColor = Color2.ForestGreen;
         }
