@@ -9,6 +9,7 @@ using BaseLibS.Graph.Network;
 using PerseusApi.Document;
 using PerseusLibS.Data;
 using BaseLibS.Parse;
+using System.Runtime.Serialization;
 
 namespace PerseusLibS.Workflow
 {
@@ -26,6 +27,11 @@ namespace PerseusLibS.Workflow
 		public ActivityNodeStatus status;
 
 		public abstract string TypeName { get; }
+		/// <summary>
+		/// A node read from a session has no cleanup of its own; a step that fails then stays in place.
+		/// </summary>
+		[OnDeserialized]
+		private void RestoreCleanup(StreamingContext context) => cleanup = delegate { };
 		public sealed override int Width
 		{
 			get

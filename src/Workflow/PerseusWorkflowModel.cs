@@ -179,7 +179,7 @@ namespace PerseusLibS.Workflow
 
         /// <summary>
         /// Drops unused data to conserve memory.
-        /// Removes the data of data nodes whose downstream consumers are all completed.
+        /// Removes the data of data nodes whose own analyses and downstream consumers are all completed.
         /// </summary>
         private void CheckDrop()
         {
@@ -196,10 +196,14 @@ namespace PerseusLibS.Workflow
         }
 
         /// <summary>
-        /// Checks if a data node's data is no longer needed by any downstream activity.
+        /// Checks if a data node's data is no longer needed by its own analyses or any downstream activity.
         /// </summary>
         private bool IsNotNeeded(DataNode node)
         {
+            if (node.analysisInfos.Any(a => a.status != ActivityNodeStatus.Done))
+            {
+                return false;
+            }
             int n = 0;
             foreach (List<WorkflowEdge> edges in node.outputEdges)
             {
@@ -1483,6 +1487,7 @@ namespace PerseusLibS.Workflow
                 {
                     if (PerseusConstants.TryDeserializeSessionInfo(fileStream, out PerseusWorkflowModel wm))
                     {
+                        serial = Math.Max(serial, wm.Serial);
                         return wm;
                     }
                     string actualVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
@@ -1494,6 +1499,7 @@ namespace PerseusLibS.Workflow
             {
                 if (PerseusConstants.TryDeserializeSessionInfo(fileStream2, out PerseusWorkflowModel wm2))
                 {
+                    serial = Math.Max(serial, wm2.Serial);
                     return wm2;
                 }
                 showMessage("Failed to read session!");

@@ -7,7 +7,7 @@ namespace PerseusLibS.Tests
 {
     public class StartTests
     {
-        private static (int, string) RunMain(params string[] args)
+        internal static (int, string) RunMain(params string[] args)
         {
             TextWriter old = Console.Error;
             var err = new StringWriter();
