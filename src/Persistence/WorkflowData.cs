@@ -2,15 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using BaseLibS.Drawing;
 using PerseusApi.Generic;
 using PerseusLibS.Workflow;
+using Utils.Serialization;
 
 namespace PerseusLibS.Persistence
 {
@@ -43,12 +46,28 @@ namespace PerseusLibS.Persistence
         }
 
         /// <summary>
-        /// Holds the given nodes and edges themselves, not copies.
+        /// The nodes and edges given to the constructor, each to its copy.
+        /// </summary>
+        private readonly Dictionary<object, object> copies = new Dictionary<object, object>();
+
+        /// <summary>
+        /// Holds copies of the given nodes and edges, linked among themselves, so that removing some
+        /// leaves the workflow they came from unchanged.
         /// </summary>
         public WorkflowData(IEnumerable<WorkflowEdge> edges, IEnumerable<WorkflowNode> nodes, float width, float height)
         {
-            this.edges.AddRange(edges);
-            this.nodes.AddRange(nodes);
+            object[] originals = edges.Cast<object>().Concat(nodes).ToArray();
+            BinaryFormatter formatter = BinaryFormatterFactory.Formatter;
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, originals);
+            stream.Position = 0;
+            object[] copy = (object[])formatter.Deserialize(stream);
+            for (int i = 0; i < copy.Length; i++)
+            {
+                copies[originals[i]] = copy[i];
+            }
+            this.edges.AddRange(copy.OfType<WorkflowEdge>());
+            this.nodes.AddRange(copy.OfType<WorkflowNode>());
             this.width = width;
             this.height = height;
         }
@@ -58,13 +77,13 @@ namespace PerseusLibS.Persistence
         public IEnumerable<WorkflowNode> Nodes => nodes;
 
         /// <summary>
-        /// Removes the nodes together with their edges, which are unlinked from the neighbouring
-        /// nodes too. False when a node was not part of the workflow.
+        /// Removes the nodes (given ones or their copies) together with their edges, which are
+        /// unlinked from the neighbouring nodes too. False when a node was not part of the workflow.
         /// </summary>
         public bool RemoveNode(params WorkflowNode[] node)
         {
             bool all = true;
-            foreach (WorkflowNode n in node)
+            foreach (WorkflowNode n in node.Select(CopyOf))
             {
                 RemoveEdge(n.InEdges().Concat(n.OutEdges()).ToArray());
                 all &= nodes.Remove(n);
@@ -73,19 +92,24 @@ namespace PerseusLibS.Persistence
         }
 
         /// <summary>
-        /// Removes the edges and unlinks each from the output of its source and the input of its
-        /// target. False when an edge was not part of the workflow.
+        /// Removes the edges (given ones or their copies) and unlinks each from the output of its
+        /// source and the input of its target. False when an edge was not part of the workflow.
         /// </summary>
         public bool RemoveEdge(params WorkflowEdge[] edge)
         {
             bool all = true;
-            foreach (WorkflowEdge e in edge)
+            foreach (WorkflowEdge e in edge.Select(CopyOf))
             {
                 e.FromNode.outputEdges[e.FromOutputIndex].Remove(e);
                 e.ToNode.inputEdges[e.ToInputIndex] = null;
                 all &= edges.Remove(e);
             }
             return all;
+        }
+
+        private T CopyOf<T>(T x)
+        {
+            return copies.TryGetValue(x, out object copy) ? (T)copy : x;
         }
 
         public IEnumerator<WorkflowNode> GetEnumerator()

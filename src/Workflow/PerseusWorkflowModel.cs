@@ -1271,7 +1271,7 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void WorkflowExport(string fileName1)
         {
-            IEnumerable<WorkflowNode> nodes1 = nodes.Where((WorkflowNode node) => typeof(ActivityNode) == node.GetType() && ((ActivityNode)node).status != ActivityNodeStatus.Done);
+            IEnumerable<WorkflowNode> nodes1 = nodes.Where((WorkflowNode node) => node is ActivityNode && ((ActivityNode)node).status != ActivityNodeStatus.Done);
             WorkflowData workflowModel = new WorkflowData(edges, nodes, base.Width, base.Height);
             workflowModel.RemoveNode(nodes1.ToArray());
             using FileStream fileStream = new FileStream(fileName1, FileMode.Create);
