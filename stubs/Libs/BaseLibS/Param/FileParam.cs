@@ -3,26 +3,15 @@ using System;
 
 namespace BaseLibS.Param {
     [Serializable]
-    public class FileParam : Parameter<string> {
+    public class FileParam : StringParam {
         public FileParam(string name) : this(name, "") {
         }
 
-        public FileParam(string name, string value) : base(name, "", "", true, value, value) {
+        public FileParam(string name, string value) : base(name, value) {
         }
 
         protected FileParam(string name, string help, string url, bool visible, string value, string default1)
             : base(name, help, url, visible, value, default1) {
-        }
-
-        public override string StringValue {
-            get => Value;
-            set => Value = value;
-        }
-
-        public override bool IsModified => Value != Default;
-
-        public override void Clear() {
-            Value = "";
         }
 
         public override object Clone() {
