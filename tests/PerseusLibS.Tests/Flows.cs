@@ -7,6 +7,10 @@ using PerseusLibS.Data;
 using PerseusLibS.Data.Matrix;
 using PerseusLibS.Workflow;
 
+// Data ids come from one static counter that the program does not share between threads: test classes run one
+// after another, so that no two workflows take ids at the same time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PerseusLibS.Tests
 {
     /// <summary>

@@ -250,7 +250,8 @@ public class WorkflowEditingTests
             ProcessingNode slow = Node<ProcessingNode>(wm);
             run = new Thread(() => runErrors.AddRange(Flows.Run(wm)));
             run.Start();
-            Assert.True(SpinWait.SpinUntil(() => slow.status == ActivityNodeStatus.Running, 5000));
+            // The step is Running before it makes the processInfo that the assertions read.
+            Assert.True(SpinWait.SpinUntil(() => slow.status == ActivityNodeStatus.Running && slow.processInfo != null, 5000));
             return slow;
         }
 
