@@ -60,6 +60,10 @@ namespace PerseusLibS
             bool dropIntermediate)
         {
             PerseusWorkflowModel perseusWorkflowModel = PerseusWorkflowModel.ReadSession(sessionPath, showMessage);
+            if (perseusWorkflowModel == null)
+            {
+                return -1;
+            }
             perseusWorkflowModel.DropResults = dropIntermediate;
             perseusWorkflowModel.Run(s => Console.Error.WriteLine(s), () => { }, null, s => { }, i => { }, null, true);
             perseusWorkflowModel.SaveSession(outputPath, showMessage);

@@ -28,7 +28,8 @@ namespace PerseusLibS.Workflow
 
 		public abstract string TypeName { get; }
 		/// <summary>
-		/// A node read from a session has no cleanup of its own; a step that fails then stays in place.
+		/// A deserialized node has no cleanup of its own until its workflow gives it one
+		/// (PerseusWorkflowModel.ReadSession does); a step that fails then stays in place.
 		/// </summary>
 		[OnDeserialized]
 		private void RestoreCleanup(StreamingContext context) => cleanup = delegate { };
@@ -154,7 +155,8 @@ namespace PerseusLibS.Workflow
 			}
 		}
 		/// <summary>
-		/// Expects output edge j to exist and lead to a DataNode for every result j.
+		/// Expects output edge j to exist and lead to a DataNode for every result j; result j takes
+		/// that node's id, so that the steps below it find it again.
 		/// </summary>
 		private void FillDataNodes(InternalData[] data)
 		{
@@ -162,6 +164,7 @@ namespace PerseusLibS.Workflow
 			{
 				DataNode nodeToFill = (DataNode)outputEdges[j][0].ToNode;
 				InternalData dataOut = data[j];
+				dataOut.Id = nodeToFill.id;
 				nodeToFill.SetData(dataOut);
 				nodeToFill.status = DataNodeStatus.Done;
 			}

@@ -211,8 +211,7 @@ namespace PerseusLibS.Workflow
                 {
                     n++;
                     WorkflowNode nextNode = edge.ToNode;
-                    ActivityNode actNode = (ActivityNode)nextNode;
-                    if (actNode.status != ActivityNodeStatus.Done)
+                    if (nextNode is ActivityNode actNode && actNode.status != ActivityNodeStatus.Done)
                     {
                         return false;
                     }
@@ -364,6 +363,25 @@ namespace PerseusLibS.Workflow
             if (confirm("Are you sure that you want to stop the selected activity?"))
             {
                 activity.Abort();
+            }
+        }
+
+        /// <summary>
+        /// Gives every activity node the cleanup that the Add... calls give it: the node and its input edges are
+        /// removed.
+        /// </summary>
+        private void RestoreCleanups()
+        {
+            foreach (ActivityNode actNode in nodes.OfType<ActivityNode>())
+            {
+                actNode.cleanup = delegate
+                {
+                    Remove(actNode);
+                    foreach (WorkflowEdge edge in actNode.inputEdges.Where(e => e != null).ToArray())
+                    {
+                        RemoveEdge(edge);
+                    }
+                };
             }
         }
 
@@ -1490,6 +1508,7 @@ namespace PerseusLibS.Workflow
                     if (PerseusConstants.TryDeserializeSessionInfo(fileStream, out PerseusWorkflowModel wm))
                     {
                         serial = Math.Max(serial, wm.Serial);
+                        wm.RestoreCleanups();
                         return wm;
                     }
                     string actualVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
@@ -1502,6 +1521,7 @@ namespace PerseusLibS.Workflow
                 if (PerseusConstants.TryDeserializeSessionInfo(fileStream2, out PerseusWorkflowModel wm2))
                 {
                     serial = Math.Max(serial, wm2.Serial);
+                    wm2.RestoreCleanups();
                     return wm2;
                 }
                 showMessage("Failed to read session!");

@@ -52,6 +52,29 @@ namespace PerseusLibS.Tests
         }
 
         [Fact]
+        public void ARerunRefillsTheMergeResultUnderItsIdSoTheStepBelowRunsAgain()
+        {
+            var wm = new PerseusWorkflowModel();
+            MatrixData a = LoadMatrix(wm, "Id\tx\nk1\t1\nk2\t2\n");
+            MatrixData b = LoadMatrix(wm, "Key\ty\nk2\t5\n");
+            var before = new HashSet<int>(wm.dataRepository.Keys);
+            wm.AddMergeWithMatrix(a, b, PerseusConstants.CreateMergeWithMatrix("Matrix merge by key", DataType.Matrix), new Parameters(), DataType.Matrix);
+            Assert.Empty(Run(wm));
+            wm.AddProcessing((MatrixData) NewData(wm, before).Single(), PerseusConstants.CreateProcessing("Log2", DataType.Matrix), new Parameters(), DataType.Matrix);
+            Assert.Empty(Run(wm));
+            int[] ids = wm.dataRepository.Keys.OrderBy(i => i).ToArray();
+            foreach (WorkflowNode node in wm.nodes)
+            {
+                wm.Select(node);
+            }
+            wm.InvalidateResults(e => throw new System.Exception(e), null);
+            Assert.Empty(Run(wm));
+            Assert.Equal(ids, wm.dataRepository.Keys.OrderBy(i => i));
+            Assert.Equal(ids, wm.nodes.OfType<DataNode>().Select(n => n.id).OrderBy(i => i));
+            Assert.Equal(new[] {0f, 1}, Enumerable.Range(0, 2).Select(i => ((MatrixData) wm.dataRepository[ids[3]]).Values[i, 0]));
+        }
+
+        [Fact]
         public void MultiProcessingJoinsCopiesOfTheInputsIntoANewMatrix()
         {
             var wm = new PerseusWorkflowModel();
@@ -103,6 +126,11 @@ namespace PerseusLibS.Tests
             Assert.Same(data, node.data);
             Assert.Equal(new DataNode[] {node}, wm.GetSelectedDataNodes());
             Assert.Contains(node, wm.nodes);
+            // Dropping intermediate data passes over the data node made from the analysis.
+            wm.AddProcessing(a, PerseusConstants.CreateProcessing("Log2", DataType.Matrix), new Parameters(), DataType.Matrix);
+            wm.DropResults = true;
+            Assert.Empty(Run(wm));
+            Assert.DoesNotContain(a.Id, wm.dataRepository.Keys);
         }
 
         [Fact]
