@@ -93,7 +93,8 @@ namespace PerseusLibS.Persistence
 
         /// <summary>
         /// Removes the edges (given ones or their copies) and unlinks each from the output of its
-        /// source and the input of its target. False when an edge was not part of the workflow.
+        /// source and the inputs of its target, so that a node left without inputs counts as a start.
+        /// False when an edge was not part of the workflow.
         /// </summary>
         public bool RemoveEdge(params WorkflowEdge[] edge)
         {
@@ -101,7 +102,7 @@ namespace PerseusLibS.Persistence
             foreach (WorkflowEdge e in edge.Select(CopyOf))
             {
                 e.FromNode.outputEdges[e.FromOutputIndex].Remove(e);
-                e.ToNode.inputEdges[e.ToInputIndex] = null;
+                e.ToNode.inputEdges.Remove(e);
                 all &= edges.Remove(e);
             }
             return all;

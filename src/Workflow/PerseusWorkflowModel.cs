@@ -390,7 +390,7 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void Abort()
         {
-            foreach (ActivityNode actNode in nodes.OfType<ActivityNode>())
+            foreach (ActivityNode actNode in nodes.OfType<ActivityNode>().Where(a => a.status == ActivityNodeStatus.Running))
             {
                 try
                 {
@@ -493,7 +493,10 @@ namespace PerseusLibS.Workflow
                 removedNodes.Add(node);
                 if (node is DataNode dataNode1)
                 {
-                    dataRepository.Remove(dataNode1.id);
+                    if (!(dataNode1 is VisualizationDataNode))
+                    {
+                        dataRepository.Remove(dataNode1.id);
+                    }
                     DataRemoved?.Invoke(this, (dataNode1.DataType, dataNode1.id));
                 }
             }
@@ -558,11 +561,11 @@ namespace PerseusLibS.Workflow
                 {
                     dataNode.analysisInfos[i].status = ActivityNodeStatus.NotStarted;
                 }
-                if (dataRepository.ContainsKey(dataNode.id))
+                if (!(dataNode is VisualizationDataNode) && dataRepository.ContainsKey(dataNode.id))
                 {
                     dataRepository.Remove(dataNode.id);
                 }
-                if (ContainsAnalysisResult(dataNode.id))
+                if (!(dataNode is VisualizationDataNode) && ContainsAnalysisResult(dataNode.id))
                 {
                     RemoveAnalysisResult(dataNode.id);
                 }
@@ -1312,7 +1315,7 @@ namespace PerseusLibS.Workflow
             string commonAltName = dataRepository[dns[0].id].AltName;
             for (int i = 1; i < dns.Count; i++)
             {
-                if (!dataRepository[dns[i].id].AltName.Equals(commonAltName))
+                if (!string.Equals(dataRepository[dns[i].id].AltName, commonAltName))
                 {
                     return "";
                 }
@@ -1329,7 +1332,7 @@ namespace PerseusLibS.Workflow
             string commonDescription = dataRepository[dns[0].id].Description;
             for (int i = 1; i < dns.Count; i++)
             {
-                if (!dataRepository[dns[i].id].Description.Equals(commonDescription))
+                if (!string.Equals(dataRepository[dns[i].id].Description, commonDescription))
                 {
                     return "";
                 }

@@ -109,6 +109,18 @@ namespace PerseusLibS.Tests
             Assert.Equal(new[] {1.0, -1.0}, ((ColumnPairSummary) node.data.Result).Correlations.Select(c => System.Math.Round(c, 9)));
             Assert.Equal(new InternalData[] {a, b}, wm.GetVisualizationData(new[] {a.Name, b.Name}));
             Assert.Equal(2, wm.dataRepository.Count);
+            // Abort stops only running steps; invalidating, rerunning and removing the visualization leave the
+            // matrix with its id alone.
+            wm.Abort();
+            Assert.Equal(6, wm.nodes.Count);
+            wm.Select(node);
+            wm.Select(node.inputEdges[0].FromNode);
+            wm.InvalidateResults(e => throw new System.Exception(e), null);
+            Assert.Empty(Run(wm));
+            wm.selectedNodes.Clear();
+            wm.Select(node);
+            wm.RemoveSelectedNodes(e => throw new System.Exception(e), q => true);
+            Assert.Equal(new[] {a.Id, b.Id}, wm.dataRepository.Keys.OrderBy(i => i));
         }
 
         [Fact]

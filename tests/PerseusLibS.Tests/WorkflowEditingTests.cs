@@ -122,6 +122,10 @@ public class WorkflowEditingTests
         Assert.False(w.RemoveEdge(wm.edges.Single(e => e.ToNode is ExportNode)));
         Assert.Equal((4, 3), (w.Count(), w.Edges.Count()));
         Assert.Equal($">Tab-separated matrix>{m1.Name} {m1.Name}>Log2>{m2.Name}", Units());
+        // Taking out the step in the middle leaves the data node below it as a start.
+        w = new WorkflowData(wm.edges, wm.nodes, 0, 0);
+        Assert.True(w.RemoveNode(log2));
+        Assert.Equal(4, w.TopologicalSorting().Count());
 
         var back = new WorkflowEdge {FromNode = d2, ToNode = log2, ToInputIndex = 1};
         d2.AddEdgeToOutput(back, 0);
@@ -134,8 +138,9 @@ public class WorkflowEditingTests
     public void EditingFindsDataSelectsAndRelayouts()
     {
         var (wm, m1, m2, load, d1, log2, d2, export) = Build();
-        m1.AltName = m2.AltName = "alt";
         m1.Description = "one";
+        Assert.Equal((null, ""), (wm.GetCommonAltName(new[] {d1, d2}), wm.GetCommonDescription(new[] {d1, d2})));
+        m1.AltName = m2.AltName = "alt";
         m2.Description = "two";
         Assert.Equal(("alt", "", "two"), (wm.GetCommonAltName(new[] {d1, d2}), wm.GetCommonDescription(new[] {d1, d2}), wm.GetCommonDescription(new[] {d2})));
         Assert.True(wm.GetMatrixData(m2.Name) == m2 && wm.GetMatrixData("none") == null);
