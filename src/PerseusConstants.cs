@@ -406,6 +406,8 @@ namespace PerseusLibS {
                     return new ImageData(id);
                 case DataType.Sequence:
                     return new SequenceData(id);
+                case DataType.Document:
+                    return new DocumentData(id);
                 default:throw new NotImplementedException($"Data type {dataType} not implemented!");
             }
         }
@@ -421,6 +423,8 @@ namespace PerseusLibS {
                     return new ImageData();
                 case DataType.Sequence:
                     return new SequenceData();
+                case DataType.Document:
+                    return new DocumentData();
                 default: throw new NotImplementedException($"Data type {dataType} not implemented!");
             }
         }

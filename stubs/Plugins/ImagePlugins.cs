@@ -1,4 +1,5 @@
-// Stand-ins for the image plug-ins the program loads (outside code): upload, run/session/subject steps and a to-matrix.
+// Stand-ins for the image plug-ins the program loads (outside code): upload, run/session/subject steps, a to-matrix
+// and an export.
 using System;
 using System.Globalization;
 using System.IO;
@@ -158,11 +159,7 @@ namespace PluginStandIns {
 
         public void ProcessData(IImageData inData, IMatrixData outData, Parameters param, ref IData[] supplTables,
             ProcessInfo processInfo) {
-            var runs = (from subject in inData
-                from s in Enumerable.Range(0, subject.SessionCount)
-                let session = subject.GetSessionAt(s)
-                from r in Enumerable.Range(0, session.FuncCount)
-                select (name: subject.Name + "/" + session.Name + "/" + (r + 1), run: session.GetFuncAt(r))).ToArray();
+            var runs = Runs(inData);
             float[,] values = new float[runs.Length, 1];
             for (int i = 0; i < runs.Length; i++) {
                 values[i, 0] = runs[i].run.Data.SelectMany(v => v.Cast<float>()).Average();
@@ -175,6 +172,37 @@ namespace PluginStandIns {
             outData.ColumnNames = new[] {"Mean intensity"}.ToList();
             outData.ColumnDescriptions = new[] {""}.ToList();
             outData.AddStringColumn("Run", "", runs.Select(r => r.name).ToArray());
+        }
+
+        /// <summary>
+        /// Every functional run with its subject, session and run number, as "subject/session/run".
+        /// </summary>
+        internal static (string name, IImageSeries run)[] Runs(IImageData data) {
+            return (from subject in data
+                from s in Enumerable.Range(0, subject.SessionCount)
+                let session = subject.GetSessionAt(s)
+                from r in Enumerable.Range(0, session.FuncCount)
+                select (subject.Name + "/" + session.Name + "/" + (r + 1), session.GetFuncAt(r))).ToArray();
+        }
+    }
+
+    /// <summary>
+    /// Writes one line per functional run: "subject/session/run", a tab, then its voxel values separated by spaces,
+    /// volume after volume, each volume in the order of the index [x, y, z] with z running fastest.
+    /// </summary>
+    public class ImageExportText : IImageExport {
+        public string Name => "Image text export";
+        public string Heading => "Export";
+        public int GetMaxThreads(Parameters parameters) => 1;
+        public Parameters GetParameters(IImageData data, ref string errString) => new Parameters(new FileParam("File"));
+
+        public void Export(Parameters param, IImageData data, ProcessInfo processInfo) {
+            ExportFile.Write(param, processInfo, writer => {
+                foreach ((string name, IImageSeries run) in ImageRunMeans.Runs(data)) {
+                    writer.WriteLine(name + "\t" + string.Join(" ",
+                        run.Data.SelectMany(v => v.Cast<float>()).Select(x => x.ToString(CultureInfo.InvariantCulture))));
+                }
+            });
         }
     }
 }

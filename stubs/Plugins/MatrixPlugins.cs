@@ -84,14 +84,14 @@ namespace PluginStandIns {
         public Parameters GetParameters(IMatrixData mdata, ref string errString) => new Parameters(new FileParam("File"));
 
         public void Export(Parameters param, IMatrixData mdata, ProcessInfo processInfo) {
-            using (var writer = new StreamWriter(param.GetParam<string>("File").Value)) {
+            ExportFile.Write(param, processInfo, writer => {
                 writer.WriteLine(string.Join("\t", mdata.ColumnNames.Concat(mdata.StringColumnNames)));
                 for (int i = 0; i < mdata.RowCount; i++) {
                     IEnumerable<string> values = Enumerable.Range(0, mdata.Values.ColumnCount)
                         .Select(j => mdata.Values[i, j].ToString(CultureInfo.InvariantCulture));
                     writer.WriteLine(string.Join("\t", values.Concat(mdata.StringColumns.Select(c => c[i]))));
                 }
-            }
+            });
         }
     }
 

@@ -150,7 +150,11 @@ namespace PluginStandIns {
 
         public void Export(Parameters param, INetworkData data, ProcessInfo processInfo) {
             var lines = data.SelectMany(NetworkEdgeLists.Pairs).Select(p => p[0] + "\t" + p[1]);
-            File.WriteAllLines(param.GetParam<string>("File").Value, new[] {"Source\tTarget"}.Concat(lines));
+            ExportFile.Write(param, processInfo, writer => {
+                foreach (string line in new[] {"Source\tTarget"}.Concat(lines)) {
+                    writer.WriteLine(line);
+                }
+            });
         }
     }
 }

@@ -76,14 +76,14 @@ namespace PluginStandIns {
         public Parameters GetParameters(ISequenceData data, ref string errString) => new Parameters(new FileParam("File"));
 
         public void Export(Parameters param, ISequenceData data, ProcessInfo processInfo) {
-            using (var writer = new StreamWriter(param.GetParam<string>("File").Value)) {
+            ExportFile.Write(param, processInfo, writer => {
                 for (int i = 0; i < data.ColumnCount; i++) {
                     writer.WriteLine((">" + data.ColumnNames[i] + " " + data.ColumnDescriptions[i]).TrimEnd());
                     foreach (string s in data[i].GetSequences(false)) {
                         writer.WriteLine(s);
                     }
                 }
-            }
+            });
         }
     }
 
@@ -108,6 +108,40 @@ namespace PluginStandIns {
             outData.ColumnNames = new List<string> {"Length"};
             outData.ColumnDescriptions = new List<string> {""};
             outData.AddStringColumn("Name", "", inData.ColumnNames.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// Reads a text file into text blocks: a line starting with "#" starts a block with the rest of the line as its
+    /// header, and the lines up to the next such line, joined by line breaks, make its text. Lines before the first
+    /// header make a block without one.
+    /// </summary>
+    public class DocumentUploadText : IDocumentUpload {
+        public string Name => "Document text upload";
+        public string Heading => "Load";
+        public int NumSupplTables => 0;
+        public int GetMaxThreads(Parameters parameters) => 1;
+
+        public void LoadData(IDocumentData data, Parameters param, ref IMatrixData[] supplTables,
+            ref IDocumentData[] documents, ProcessInfo processInfo) {
+            string file = param.GetParam<string>("File").Value;
+            if (!File.Exists(file)) {
+                processInfo.ErrString = "File " + file + " does not exist.";
+                return;
+            }
+            string header = null;
+            var text = new List<string>();
+            foreach (string line in File.ReadLines(file).Concat(new string[] {null})) {
+                if (line != null && !line.StartsWith("#")) {
+                    text.Add(line);
+                    continue;
+                }
+                if (header != null || text.Count > 0) {
+                    data.AddTextBlock(string.Join("\n", text), header ?? "", DocumentType.PlainText);
+                }
+                header = line?.Substring(1).Trim();
+                text.Clear();
+            }
         }
     }
 
@@ -187,12 +221,12 @@ namespace PluginStandIns {
         public Parameters GetParameters(IDocumentData data, ref string errString) => new Parameters(new FileParam("File"));
 
         public void Export(Parameters param, IDocumentData data, ProcessInfo processInfo) {
-            using (var writer = new StreamWriter(param.GetParam<string>("File").Value)) {
+            ExportFile.Write(param, processInfo, writer => {
                 for (int i = 0; i < data.Text.Count; i++) {
                     writer.WriteLine(data.Header[i]);
                     writer.WriteLine(data.Text[i]);
                 }
-            }
+            });
         }
     }
 }

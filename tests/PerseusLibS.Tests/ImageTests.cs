@@ -117,7 +117,10 @@ namespace PerseusLibS.Tests
             var scaled = (ImageData)Flows.NewData(wm, before).Single();
             before.UnionWith(wm.dataRepository.Keys);
             wm.AddToMatrix(scaled, PerseusConstants.CreateToMatrix("Image run means", DataType.Image), new Parameters(), DataType.Image);
+            string export = Flows.TempFile("");
+            wm.AddExport(scaled, PerseusConstants.CreateExport("Image text export", DataType.Image), new Parameters(new FileParam("File", export)));
             Assert.Empty(Flows.Run(wm));
+            Assert.Equal(new[] { "S1/ses-1/1\t2 4 6 8", "S1/ses-1/2\t10 12", "S2/ses-1/1\t14 18" }, System.IO.File.ReadAllLines(export));
             var matrix = (MatrixData)Flows.NewData(wm, before).Single();
             Assert.Equal(new[] { "S1/ses-1/1", "S1/ses-1/2", "S2/ses-1/1" }, matrix.StringColumns[0]);
             Assert.Equal(new[] { 5f, 11f, 16f }, Enumerable.Range(0, 3).Select(i => matrix.Values[i, 0]));

@@ -77,6 +77,27 @@ namespace PerseusLibS.Tests
         }
 
         [Fact]
+        public void DocumentIsUploadedAndExportedAndAFileThatCannotBeWrittenIsReported()
+        {
+            var wm = new PerseusWorkflowModel();
+            wm.AddUpload(DataType.Document, PerseusConstants.CreateUpload("Document text upload", DataType.Document),
+                new Parameters(new FileParam("File", Flows.TempFile("intro\n# One\nfirst\nsecond\n#Two\n"))));
+            Assert.Empty(Flows.Run(wm));
+            var doc = (DocumentData)wm.dataRepository.Values.Single();
+            Assert.Equal(new[] {"", "One", "Two"}, doc.Header);
+            string text = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string nowhere = Path.Combine(text + ".missing", "doc.txt");
+            wm.AddExport(doc, PerseusConstants.CreateExport("Document text export", DataType.Document),
+                new Parameters(new FileParam("File", text)));
+            wm.AddExport(doc, PerseusConstants.CreateExport("Document text export", DataType.Document),
+                new Parameters(new FileParam("File", nowhere)));
+            Assert.Contains(nowhere, Assert.Single(Flows.Run(wm)));
+            Assert.Equal("\nintro\nOne\nfirst\nsecond\nTwo\n\n", File.ReadAllText(text));
+            // The export that failed took its node out again.
+            Assert.Single(wm.nodes.OfType<ExportNode>());
+        }
+
+        [Fact]
         public void DocumentHandedBackByAMatrixProcessingIsProcessedCountedAndExported()
         {
             var wm = new PerseusWorkflowModel();
