@@ -79,11 +79,13 @@ namespace PerseusLibS.Tests
             {
                 Directory.SetCurrentDirectory(elsewhere);
                 PerseusConstants.StartNewInstance();
-                for (int i = 0; i < 300 && !File.Exists(log); i++)
+                // The file exists before the line is in it.
+                string Logged() => File.Exists(log) ? File.ReadAllText(log).Trim() : "";
+                for (int i = 0; i < 300 && Logged() == ""; i++)
                 {
                     Thread.Sleep(100);
                 }
-                Assert.Equal("Main window stand-in started.", File.ReadAllText(log).Trim());
+                Assert.Equal("Main window stand-in started.", Logged());
             }
             finally
             {
