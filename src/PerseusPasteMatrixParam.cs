@@ -40,8 +40,8 @@ namespace PerseusLibS
         }
 
         public override string StringValue {
-            get { return StringUtils.Concat(";", Value); }
-            set { Value = value.Split(';'); }
+            get { return StringUtils.Concat("\n", Value); }
+            set { Value = value.Split('\n'); }
         }
 
         public override bool IsDropTarget {

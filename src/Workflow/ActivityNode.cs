@@ -21,15 +21,16 @@ namespace PerseusLibS.Workflow
 		[NonSerialized]
 		public ProcessInfo processInfo;
 		[NonSerialized]
-		public Action cleanup;
+		public Action cleanup = delegate { };
 		public Parameters parameters;
 		public TimeSpan timeSpan;
 		public ActivityNodeStatus status;
 
 		public abstract string TypeName { get; }
 		/// <summary>
-		/// A deserialized node has no cleanup of its own until its workflow gives it one
-		/// (PerseusWorkflowModel.ReadSession does); a step that fails then stays in place.
+		/// A node that no Add... call set up, such as a pasted or a deserialized one, has an empty
+		/// cleanup until its workflow gives it one (PerseusWorkflowModel.ReadSession and SetData
+		/// do); a step that fails then stays in place.
 		/// </summary>
 		[OnDeserialized]
 		private void RestoreCleanup(StreamingContext context) => cleanup = delegate { };

@@ -12,6 +12,7 @@ using System.Runtime.CompilerServices;
 using BaseLibS.Graph.Network;
 using PerseusLibS.Data;
 using PerseusLibS.Data.Image;
+using Utils;
 
 namespace PerseusLibS.Workflow
 {
@@ -85,7 +86,28 @@ namespace PerseusLibS.Workflow
 		public override void Start(Action invalidateGraphics, Action<string> errMsg, Action<IData2> addData, Action<string> status1, Action<int> progress, PerseusWorkflowModel wm)
 		{
 			// Joined at once, so Start returns only after the export ends.
-			thread = new Thread(() => Export(parameters, invalidateGraphics, errMsg, status1, progress, wm));
+			thread = new Thread(() =>
+			{
+				// In debug builds exceptions are not caught, so they surface where they are thrown.
+				if (BuildType.debug)
+				{
+					Export(parameters, invalidateGraphics, errMsg, status1, progress, wm);
+					return;
+				}
+				try
+				{
+					Export(parameters, invalidateGraphics, errMsg, status1, progress, wm);
+				}
+				catch (Exception e)
+				{
+					// A thread abort is a cancellation, so no error is reported.
+					if (e is ThreadAbortException)
+						return;
+					errMsg(e.Message + "\t" + e.StackTrace);
+					cleanup();
+					invalidateGraphics();
+				}
+			});
 			thread.Start();
 			thread.Join();
 		}

@@ -112,11 +112,11 @@ namespace PerseusLibS.Workflow
             var process = PerseusConstants.CreateMergeWithMatrix(Name, DataType);
             // DataInId and MatrixInId must be keys in dataRepository, otherwise the lookup throws.
             // The second entry must be a MatrixData or the cast fails.
-            var dataToMerge = (InternalData) wm.dataRepository[DataInId];
+            var dataToMerge = (InternalData) ((InternalData) wm.dataRepository[DataInId]).Clone();
             var matrix = (MatrixData) wm.dataRepository[MatrixInId];
             processInfo = new ProcessInfo(wm.settings, status1, progress, process.GetMaxThreads(parameters1));
-            // Unlike loading, the result is a new object returned by the merge, and the input data
-            // is also passed as an argument.
+            // Unlike loading, the result is a new object returned by the merge, and a copy of the
+            // input data is also passed as an argument, so the repository's data stays unchanged.
             result = dataToMerge.MergeWithMatrixAction(process, dataToMerge, matrix, parameters1, processInfo, out supplData);
             return TryFinish(result, supplData, invalidate, start, errMsg, wm);
         }

@@ -174,7 +174,10 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private void RemoveAnalysisResultAt(int id, int analysisIndex)
         {
-            analysisRepository[id].RemoveAt(analysisIndex);
+            if (analysisRepository.TryGetValue(id, out List<IAnalysisResult> results) && analysisIndex < results.Count)
+            {
+                results.RemoveAt(analysisIndex);
+            }
         }
 
         /// <summary>
@@ -232,8 +235,8 @@ namespace PerseusLibS.Workflow
                 bool valid = true;
                 foreach (WorkflowEdge edge in actNode.inputEdges)
                 {
-                    DataNode dataNode = (DataNode)edge.FromNode;
-                    if (dataNode.status == DataNodeStatus.NotCalculated)
+                    DataNode dataNode = (DataNode)edge?.FromNode;
+                    if (dataNode == null || dataNode.status == DataNodeStatus.NotCalculated)
                     {
                         valid = false;
                         break;
@@ -598,6 +601,7 @@ namespace PerseusLibS.Workflow
             nodes = new ThreadSafeHashSet<WorkflowNode>(workflowData.Nodes);
             Width = workflowData.width;
             Height = workflowData.height;
+            RestoreCleanups();
         }
 
         /// <summary>
@@ -1367,6 +1371,8 @@ namespace PerseusLibS.Workflow
             {
                 showMessage.Invoke("Failed to write session.");
                 showMessage.Invoke(exc.Message);
+                fileStream.Close();
+                File.Delete(tempFileName);
                 if (BuildType.debug)
                 {
                     throw;
@@ -1376,6 +1382,8 @@ namespace PerseusLibS.Workflow
             catch (IOException exc)
             {
                 showMessage.Invoke(exc.Message);
+                fileStream.Close();
+                File.Delete(tempFileName);
                 if (BuildType.debug)
                 {
                     throw;
@@ -1387,6 +1395,7 @@ namespace PerseusLibS.Workflow
                 fileStream.Close();
             }
             File.Copy(tempFileName, fileName1, overwrite: true);
+            File.Delete(tempFileName);
         }
 
         public static Dictionary<string, List<int>> NamesToIndex(IList<string> names)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -27,12 +28,16 @@ namespace PerseusLibS.Tests
         }
 
         /// <summary>
-        /// Runs the workflow to its end and returns the error messages; analysis results are added to results.
+        /// Runs the workflow to its end and returns the error messages, and any exception that ended one of its
+        /// threads; analysis results are added to results.
         /// </summary>
         public static List<string> Run(PerseusWorkflowModel wm, List<IAnalysisResult> results = null)
         {
             var errors = new List<string>();
+            UnhandledExceptionEventHandler crash = (s, e) => errors.Add(e.ExceptionObject.ToString());
+            AppDomain.CurrentDomain.UnhandledException += crash;
             wm.Run(errors.Add, () => { }, null, s => { }, i => { }, (r, id, type) => results?.Add(r), true);
+            AppDomain.CurrentDomain.UnhandledException -= crash;
             return errors;
         }
 

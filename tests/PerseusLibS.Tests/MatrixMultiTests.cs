@@ -152,6 +152,7 @@ namespace PerseusLibS.Tests
             const string text = "Id\tA\tB\tCat\tMulti\nr1\t1\t10\tu;v\t1;2\nr2\t3\t30\tw\t3\nr3\t5\t50\t\t\n";
             var par = new PerseusPasteMatrixParam("Matrix", text);
             par.Value = new[] {par.Value[0], "1", "2", "3", "0", "4"};
+            Assert.Equal(par.Value, new PerseusPasteMatrixParam("Matrix", text) {StringValue = par.StringValue}.Value);
             var filter = new Parameters(new SingleChoiceParam("Column", 0), new StringParam("Relation", "> 2"));
             par.FilterParameterValues = new List<Parameters[]> {new[] {filter}, null};
             MatrixData data = wm.Paste(s => { }, i => { }, par, text);
@@ -175,6 +176,11 @@ namespace PerseusLibS.Tests
             MatrixData fromCsv = wm.Paste(s => { }, i => { }, parCsv, csv);
             Assert.Equal(new[] {1f, 4}, new[] {fromCsv.Values[0, 0], fromCsv.Values[1, 0]});
             Assert.Equal(new[] {"r1", "r2"}, fromCsv.StringColumns[0]);
+            // Rerun, pasted rows cannot be read again: that is reported.
+            wm.Select(load);
+            wm.Select(load.outputEdges[0].Single().ToNode);
+            wm.InvalidateResults(e => { }, null);
+            Assert.Contains("'From clipboard'", Assert.Single(Run(wm)));
         }
     }
 }

@@ -91,9 +91,14 @@ namespace PerseusLibS.Tests
                 new Parameters(new FileParam("File", text)));
             wm.AddExport(doc, PerseusConstants.CreateExport("Document text export", DataType.Document),
                 new Parameters(new FileParam("File", nowhere)));
-            Assert.Contains(nowhere, Assert.Single(Flows.Run(wm)));
+            // An export that throws (no file name) is reported too.
+            wm.AddExport(doc, PerseusConstants.CreateExport("Document text export", DataType.Document),
+                new Parameters(new FileParam("File", "")));
+            List<string> errors = Flows.Run(wm);
+            Assert.Equal(2, errors.Count);
+            Assert.Contains(errors, e => e.Contains(nowhere));
             Assert.Equal("\nintro\nOne\nfirst\nsecond\nTwo\n\n", File.ReadAllText(text));
-            // The export that failed took its node out again.
+            // The exports that failed took their nodes out again.
             Assert.Single(wm.nodes.OfType<ExportNode>());
         }
 

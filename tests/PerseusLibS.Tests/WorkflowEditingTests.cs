@@ -108,6 +108,10 @@ public class WorkflowEditingTests
             read.SetData((WorkflowData) new XmlSerializer(typeof(WorkflowData)).Deserialize(fs));
         }
         Assert.Equal(expected, Describe(read.nodes, read.edges));
+        // Rerun without parameters, the read steps are taken out as those of the Add... calls are.
+        Edit(read, new List<string>(), (err, confirm) => read.InvalidateResults(err, null), false, read.nodes.ToArray());
+        Assert.Empty(Flows.Run(read));
+        Assert.DoesNotContain(read.nodes, n => n is LoadNode);
     }
 
     [Fact]
@@ -202,11 +206,20 @@ public class WorkflowEditingTests
         wm.AnalysisRemoved += (s, e) => removed.Add(e);
         Remove(true, fromAnalysis);
         Remove(true, d1);
+        // An analysis that has not run yet has no result to remove.
+        wm.AddAnalysis(m2.Id, PerseusConstants.CreateAnalysis("Column means", Mx), new Parameters(), Mx);
+        d2.selectedComponent = 1;
+        Remove(true, d2);
         Remove(true, d2, export);
-        Assert.Equal(new object[] {(Mx, fromAnalysis.id), (Mx, m1.Id, 0), (Mx, m2.Id)}, removed);
+        Assert.Equal(new object[] {(Mx, fromAnalysis.id), (Mx, m1.Id, 0), (Mx, m2.Id, 0), (Mx, m2.Id)}, removed);
         Assert.True(d1.analysisInfos.Count == 0 && wm.GetAnalysisResults(m1.Id).Count == 0 && !wm.dataRepository.ContainsKey(m2.Id));
         Assert.Equal(Names(load, d1, log2), Names(wm.nodes.ToArray()));
         Assert.True(wm.edges.Count == 2 && log2.outputEdges[0].Count == 0 && wm.selectedNodes.Count == 0);
+        // A step not yet run that is left below a removed data node has nothing to run on.
+        wm.AddProcessing(m1, PerseusConstants.CreateProcessing("Log2", Mx), new Parameters(), Mx);
+        Remove(true, load, d1);
+        Assert.Empty(Flows.Run(wm));
+        Assert.Equal(ActivityNodeStatus.NotStarted, wm.nodes.OfType<ProcessingNode>().Single(p => p != log2).status);
     }
 
     [Fact]
