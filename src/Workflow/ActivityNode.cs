@@ -132,10 +132,7 @@ namespace PerseusLibS.Workflow
 		}
 		private void AddDataNodes(InternalData[] data, PerseusWorkflowModel wm)
 		{
-			DataNode[] nodes = data.Select((InternalData d) =>
-			{
-				return d.CreateDataNode();
-			}).ToArray();
+			DataNode[] nodes = data.Select(d => d.CreateDataNode()).ToArray();
 			for (int j = 0; j < nodes.Length; j++)
 			{
 				InternalData dataOut = data[j];

@@ -58,11 +58,11 @@ namespace PerseusLibS.Workflow
 			return Name;
 		}
 		protected DataNode() { }
-		public DataNode(int id, DataType dataType2, Bitmap2 icon, string typeName)
+		public DataNode(int id, DataType dataType, Bitmap2 icon, string typeName)
 			: base()
 		{
 			this.id = id;
-			DataType = dataType2;
+			DataType = dataType;
 			Icon = icon;
 			Name = typeName + id;
 			status = DataNodeStatus.Done;
@@ -112,11 +112,11 @@ namespace PerseusLibS.Workflow
 			ind = Math.Min(ind, AnalysisCount);
 			return ind;
 		}
-		public void AddAnalysis(string name1, DataType type, Bitmap2 buttonImage, Parameters parameters)
+		public void AddAnalysis(string name, DataType type, Bitmap2 buttonImage, Parameters parameters)
 		{
 			// Parameters are converted back before being stored with the analysis.
-			parameters.Convert(BaseLibS.Param.ParamUtils.ConvertBack);
-			analysisInfos.Add(new DataNodeAnalysisInfo(name1, type, buttonImage, parameters, id));
+			parameters.Convert(ParamUtils.ConvertBack);
+			analysisInfos.Add(new DataNodeAnalysisInfo(name, type, buttonImage, parameters, id));
 			// Output index i+1 belongs to analysis i, so there must be outputs up to the new
 			// count.
 			EnsureOutput(analysisInfos.Count);
@@ -143,7 +143,7 @@ namespace PerseusLibS.Workflow
 		{
 			analysisInfos[selectedComponent - 1].status = ActivityNodeStatus.NotStarted;
 		}
-		internal ActivityNodeStatus GetSelectedAnalysisStaus()
+		internal ActivityNodeStatus GetSelectedAnalysisStatus()
 		{
 			return analysisInfos[selectedComponent - 1].status;
 		}

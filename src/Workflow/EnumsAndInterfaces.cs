@@ -33,7 +33,7 @@ namespace PerseusLibS.Workflow {
     public interface IMainWindow {
         PerseusWorkflowModel WorkflowModel { get; }
         bool UseAlternativeNames { get; }
-        void EditProperties(float f, float f1);
+        void EditProperties(float x, float y);
     }
 
     public interface IWorkflowDrawOptions : IDrawOptions {

@@ -12,7 +12,7 @@ namespace PerseusLibS.Workflow
 		/// </summary>
 		public static IEnumerable<(DataNode[], ActivityNode,  DataNode[])> ComputationUnits(this IWorkflow workflow)
 		{
-			var activities = TopologicalSorting(workflow).Where(node => node is ActivityNode).Cast<ActivityNode>();
+			var activities = TopologicalSorting(workflow).OfType<ActivityNode>();
 			foreach(var activity in activities)
 			{
 				DataNode[] inputs = activity.inputEdges

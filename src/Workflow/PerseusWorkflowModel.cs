@@ -122,10 +122,10 @@ namespace PerseusLibS.Workflow
 
                     foreach (Tuple<DataNode, int> analysisNode in analysisNodes)
                     {
-                        analysisNode.Item1.StartAnalysis(analysisNode.Item2, invalidateGraphics, errMsg, (result, i, arg3) =>
+                        analysisNode.Item1.StartAnalysis(analysisNode.Item2, invalidateGraphics, errMsg, (result, id, dataType) =>
                         {
-                            AddAnalysisResult(i, result);
-                            processResult?.Invoke(result, i, arg3);
+                            AddAnalysisResult(id, result);
+                            processResult?.Invoke(result, id, dataType);
                         }, status, progress, this);
                     }
                 }
@@ -229,7 +229,7 @@ namespace PerseusLibS.Workflow
         private ActivityNode[] GetNextExecutableActivityNodes()
         {
             ActivityNode[] actNodes = GetNonExecutedActivityNodes();
-            List<ActivityNode> actNodes1 = new List<ActivityNode>();
+            List<ActivityNode> executable = new List<ActivityNode>();
             foreach (ActivityNode actNode in actNodes)
             {
                 bool valid = true;
@@ -244,10 +244,10 @@ namespace PerseusLibS.Workflow
                 }
                 if (valid)
                 {
-                    actNodes1.Add(actNode);
+                    executable.Add(actNode);
                 }
             }
-            return actNodes1.ToArray();
+            return executable.ToArray();
         }
 
         /// <summary>
@@ -278,11 +278,10 @@ namespace PerseusLibS.Workflow
             List<ActivityNode> actNodes = new List<ActivityNode>();
             foreach (WorkflowNode node in nodes)
             {
-                if (!(node is ActivityNode))
+                if (!(node is ActivityNode actNode))
                 {
                     continue;
                 }
-                ActivityNode actNode = (ActivityNode)node;
                 if (actNode.status == ActivityNodeStatus.NotStarted)
                 {
                     actNodes.Add(actNode);
@@ -296,20 +295,19 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private DataNode[] GetFinishedDataNodesWithAnalysis()
         {
-            List<DataNode> dataNodes1 = new List<DataNode>();
+            List<DataNode> dataNodes = new List<DataNode>();
             foreach (WorkflowNode node in nodes)
             {
-                if (!(node is DataNode))
+                if (!(node is DataNode dataNode))
                 {
                     continue;
                 }
-                DataNode dataNode = (DataNode)node;
                 if (dataNode.AnalysisCount > 0 && dataNode.status == DataNodeStatus.Done)
                 {
-                    dataNodes1.Add(dataNode);
+                    dataNodes.Add(dataNode);
                 }
             }
-            return dataNodes1.ToArray();
+            return dataNodes.ToArray();
         }
 
         /// <summary>
@@ -317,17 +315,15 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private DataNode[] GetDataNodes()
         {
-            List<DataNode> dataNodes1 = new List<DataNode>();
+            List<DataNode> dataNodes = new List<DataNode>();
             foreach (WorkflowNode node in nodes)
             {
-                if (!(node is DataNode))
+                if (node is DataNode dataNode)
                 {
-                    continue;
+                    dataNodes.Add(dataNode);
                 }
-                DataNode dataNode = (DataNode)node;
-                dataNodes1.Add(dataNode);
             }
-            return dataNodes1.ToArray();
+            return dataNodes.ToArray();
         }
 
         /// <summary>
@@ -345,19 +341,17 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void CancelSelectedActivity(Action<string> errMsg, Func<string, bool> confirm)
         {
-            ThreadSafeHashSet<WorkflowNode> selectedNodes1 = selectedNodes;
-            if (selectedNodes1.Count == 0 || selectedNodes1.Count > 1)
+            ThreadSafeHashSet<WorkflowNode> selection = selectedNodes;
+            if (selection.Count == 0 || selection.Count > 1)
             {
                 errMsg("Please select exactly one activity node.");
                 return;
             }
-            WorkflowNode selectedNode = selectedNodes1.ToArray()[0];
-            if (!(selectedNode is ActivityNode))
+            if (!(selection.ToArray()[0] is ActivityNode activity))
             {
                 errMsg("Please select an activity node.");
                 return;
             }
-            ActivityNode activity = (ActivityNode)selectedNode;
             if (activity.status != ActivityNodeStatus.Running)
             {
                 errMsg("The selected activity is not running.");
@@ -482,9 +476,9 @@ namespace PerseusLibS.Workflow
                         removeEdges.Add(edge);
                     }
                 }
-                foreach (List<WorkflowEdge> foffing in node.outputEdges)
+                foreach (List<WorkflowEdge> outputs in node.outputEdges)
                 {
-                    foreach (WorkflowEdge edge in foffing)
+                    foreach (WorkflowEdge edge in outputs)
                     {
                         if (edge != null)
                         {
@@ -494,13 +488,13 @@ namespace PerseusLibS.Workflow
                 }
                 Remove(node);
                 removedNodes.Add(node);
-                if (node is DataNode dataNode1)
+                if (node is DataNode removedDataNode)
                 {
-                    if (!(dataNode1 is VisualizationDataNode))
+                    if (!(removedDataNode is VisualizationDataNode))
                     {
-                        dataRepository.Remove(dataNode1.id);
+                        dataRepository.Remove(removedDataNode.id);
                     }
-                    DataRemoved?.Invoke(this, (dataNode1.DataType, dataNode1.id));
+                    DataRemoved?.Invoke(this, (removedDataNode.DataType, removedDataNode.id));
                 }
             }
             GC.Collect();
@@ -581,9 +575,9 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void Relayout()
         {
-            IEnumerable<WorkflowNode> headNodes1 = GetHeadNodes(out HashSet<WorkflowNode> remainingNodes);
+            IEnumerable<WorkflowNode> headNodes = GetHeadNodes(out HashSet<WorkflowNode> remainingNodes);
             nodes.Clear();
-            foreach (WorkflowNode headNode in headNodes1)
+            foreach (WorkflowNode headNode in headNodes)
             {
                 headNode.X = 30f;
                 headNode.Y = 30f;
@@ -764,28 +758,28 @@ namespace PerseusLibS.Workflow
             procNode.Y = dataNode.Y + dataNode.Height + 19f;
             procNode.Name = processing.Name;
 
-            DataNode dataNode1 = GetDataNode(dataIn.Id, dataIn.DataType);
+            DataNode dataInNode = GetDataNode(dataIn.Id, dataIn.DataType);
             WorkflowEdge dataEdge = new WorkflowEdge
             {
                 DataType = DataType.Matrix,
                 ToInputIndex = 0,
                 ToNode = procNode,
                 FromOutputIndex = 0,
-                FromNode = dataNode1
+                FromNode = dataInNode
             };
-            DataNode dataNode2 = GetDataNode(mdata.Id, mdata.DataType);
+            DataNode matrixNode = GetDataNode(mdata.Id, mdata.DataType);
             WorkflowEdge matrixEdge = new WorkflowEdge
             {
                 DataType = DataType.Matrix,
                 ToInputIndex = 1,
                 ToNode = procNode,
                 FromOutputIndex = 0,
-                FromNode = dataNode2
+                FromNode = matrixNode
             };
             edges.Add(dataEdge);
             edges.Add(matrixEdge);
-            dataNode1.AddEdgeToOutput(dataEdge, 0);
-            dataNode2.AddEdgeToOutput(matrixEdge, 0);
+            dataInNode.AddEdgeToOutput(dataEdge, 0);
+            matrixNode.AddEdgeToOutput(matrixEdge, 0);
             procNode.SetEdgeToInput(dataEdge, 0);
             procNode.SetEdgeToInput(matrixEdge, 1);
 
@@ -837,19 +831,18 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void AddMultiProcessing(InternalData[] data, IMultiProcessing processing, Parameters parameters)
         {
-            int num = data.Length;
             MultiProcessingNode procNode = data[0].CreateMultiProcessingNode(processing.NumSupplTables);
-            WorkflowEdge[] edges2 = new WorkflowEdge[num];
-            DataNode[] dataNodes = new DataNode[num];
-            int[] ids = new int[num];
-            for (int i = 0; i < edges2.Length; i++)
+            WorkflowEdge[] inputEdges = new WorkflowEdge[data.Length];
+            DataNode[] dataNodes = new DataNode[data.Length];
+            int[] ids = new int[data.Length];
+            for (int i = 0; i < inputEdges.Length; i++)
             {
                 ids[i] = data[i].Id;
                 WorkflowEdge edge = new WorkflowEdge
                 {
                     DataType = DataType.Matrix
                 };
-                edges2[i] = edge;
+                inputEdges[i] = edge;
                 dataNodes[i] = GetDataNode(data[i].Id, data[i].DataType);
                 dataNodes[i].AddEdgeToOutput(edge, 0);
                 edge.FromNode = dataNodes[i];
@@ -872,7 +865,7 @@ namespace PerseusLibS.Workflow
             procNode.cleanup = delegate
             {
                 Remove(procNode);
-                foreach (WorkflowEdge edge in edges2)
+                foreach (WorkflowEdge edge in inputEdges)
                 {
                     RemoveEdge(edge);
                 }
@@ -884,23 +877,22 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public void AddVisualization(InternalData[] data, IVisualization visualization, Parameters parameters)
         {
-            int num = data.Length;
             VisualizationActivityNode actNode = new VisualizationActivityNode
             {
                 FillColor = Color2.FromArgb(255, 240, 255, 240),
                 LineColor = Color2.ForestGreen
             };
-            WorkflowEdge[] edges1 = new WorkflowEdge[num];
-            DataNode[] dataNodes = new DataNode[num];
-            int[] ids = new int[num];
-            for (int i = 0; i < edges1.Length; i++)
+            WorkflowEdge[] inputEdges = new WorkflowEdge[data.Length];
+            DataNode[] dataNodes = new DataNode[data.Length];
+            int[] ids = new int[data.Length];
+            for (int i = 0; i < inputEdges.Length; i++)
             {
                 ids[i] = data[i].Id;
                 WorkflowEdge workflowEdge = new WorkflowEdge
                 {
                     DataType = DataType.Matrix
                 };
-                edges1[i] = workflowEdge;
+                inputEdges[i] = workflowEdge;
                 dataNodes[i] = GetDataNode(data[i].Id, data[i].DataType);
                 dataNodes[i].AddEdgeToOutput(workflowEdge, 0);
                 workflowEdge.FromNode = dataNodes[i];
@@ -923,7 +915,7 @@ namespace PerseusLibS.Workflow
             actNode.cleanup = delegate
             {
                 Remove(actNode);
-                foreach (WorkflowEdge edge in edges1)
+                foreach (WorkflowEdge edge in inputEdges)
                 {
                     RemoveEdge(edge);
                 }
@@ -966,9 +958,9 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private void AddChildren(WorkflowNode parent, ICollection<WorkflowNode> remainingNodes)
         {
-            foreach (List<WorkflowEdge> foffing in parent.outputEdges)
+            foreach (List<WorkflowEdge> outputs in parent.outputEdges)
             {
-                foreach (WorkflowEdge child in foffing)
+                foreach (WorkflowEdge child in outputs)
                 {
                     WorkflowNode childNode = child.ToNode;
                     if (!remainingNodes.Contains(childNode))
@@ -1015,7 +1007,7 @@ namespace PerseusLibS.Workflow
                 node.X = intersectingNode.X + intersectingNode.Width + 10f;
             }
 
-            base.Add(node);
+            Add(node);
         }
 
         /// <summary>
@@ -1023,11 +1015,11 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private WorkflowNode GetIntersectingNode(WorkflowNode node)
         {
-            foreach (WorkflowNode node1 in nodes)
+            foreach (WorkflowNode other in nodes)
             {
-                if (node1.Intersects(node))
+                if (other.Intersects(node))
                 {
-                    return node1;
+                    return other;
                 }
             }
             return null;
@@ -1045,8 +1037,7 @@ namespace PerseusLibS.Workflow
                     message.Invoke("AddNewData: duplicate key in dataRepository");
                 }
             }
-            string name = data.TypeName + data.Id;
-            data.Name = name;
+            data.Name = data.TypeName + data.Id;
             dataRepository[data.Id] = data;
         }
 
@@ -1069,13 +1060,13 @@ namespace PerseusLibS.Workflow
         {
             foreach (WorkflowNode node in nodes)
             {
-                if (!(node is DataNode dataNode1) || dataNode1.DataType != type)
+                if (!(node is DataNode candidate) || candidate.DataType != type)
                 {
                     continue;
                 }
-                if (uuid == dataNode1.id)
+                if (uuid == candidate.id)
                 {
-                    dataNode = dataNode1;
+                    dataNode = candidate;
                     return true;
                 }
             }
@@ -1118,16 +1109,16 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public DataNode[] GetSelectedDataNodes(DataType type)
         {
-            List<DataNode> dataNodes1 = new List<DataNode>();
+            List<DataNode> dataNodes = new List<DataNode>();
             foreach (WorkflowNode node in selectedNodes)
             {
-                if (!(node is DataNode dataNode1) || dataNode1.DataType != type)
+                if (!(node is DataNode dataNode) || dataNode.DataType != type)
                 {
                     continue;
                 }
-                dataNodes1.Add(dataNode1);
+                dataNodes.Add(dataNode);
             }
-            return dataNodes1.ToArray();
+            return dataNodes.ToArray();
         }
 
         /// <summary>
@@ -1138,12 +1129,10 @@ namespace PerseusLibS.Workflow
             List<ActivityNode> actNodes = new List<ActivityNode>();
             foreach (WorkflowNode node in selectedNodes)
             {
-                if (!(node is ActivityNode))
+                if (node is ActivityNode actNode)
                 {
-                    continue;
+                    actNodes.Add(actNode);
                 }
-                ActivityNode actNode = (ActivityNode)node;
-                actNodes.Add(actNode);
             }
             return actNodes.ToArray();
         }
@@ -1153,46 +1142,44 @@ namespace PerseusLibS.Workflow
         /// </summary>
         public DataNode[] GetSelectedDataNodes()
         {
-            List<DataNode> dataNodes1 = new List<DataNode>();
+            List<DataNode> dataNodes = new List<DataNode>();
             foreach (WorkflowNode node in selectedNodes)
             {
-                if (!(node is DataNode))
+                if (node is DataNode dataNode)
                 {
-                    continue;
+                    dataNodes.Add(dataNode);
                 }
-                DataNode dataNode = (DataNode)node;
-                dataNodes1.Add(dataNode);
             }
-            return dataNodes1.ToArray();
+            return dataNodes.ToArray();
         }
 
         /// <summary>
         /// Recursively selects all descendants of the given nodes.
         /// </summary>
-        private void CompleteSetectionDownstream(ISet<WorkflowNode> selectedNodes1)
+        private void CompleteSetectionDownstream(ISet<WorkflowNode> selection)
         {
-            if (selectedNodes1.Count == nodes.Count)
+            if (selection.Count == nodes.Count)
             {
                 return;
             }
-            foreach (WorkflowNode node in selectedNodes1)
+            foreach (WorkflowNode node in selection)
             {
-                SelectChildren(node, selectedNodes1);
+                SelectChildren(node, selection);
             }
         }
 
         /// <summary>
         /// Recursively selects all ancestors of the given nodes.
         /// </summary>
-        private void CompleteSelectionUpstream(ISet<WorkflowNode> selectedNodes1)
+        private void CompleteSelectionUpstream(ISet<WorkflowNode> selection)
         {
-            if (selectedNodes1.Count == nodes.Count)
+            if (selection.Count == nodes.Count)
             {
                 return;
             }
-            foreach (WorkflowNode node in selectedNodes1)
+            foreach (WorkflowNode node in selection)
             {
-                SelectParents(node, selectedNodes1);
+                SelectParents(node, selection);
             }
         }
 
@@ -1201,9 +1188,9 @@ namespace PerseusLibS.Workflow
         /// </summary>
         private static void SelectChildren(WorkflowNode parent, ISet<WorkflowNode> selectedNodes)
         {
-            foreach (List<WorkflowEdge> foffing in parent.outputEdges)
+            foreach (List<WorkflowEdge> outputs in parent.outputEdges)
             {
-                foreach (WorkflowEdge child in foffing)
+                foreach (WorkflowEdge child in outputs)
                 {
                     WorkflowNode childNode = child.ToNode;
                     selectedNodes.Add(childNode);
@@ -1300,14 +1287,14 @@ namespace PerseusLibS.Workflow
         /// Exports the workflow to an XML file for later use.
         /// Only exports nodes that have been completed.
         /// </summary>
-        public void WorkflowExport(string fileName1)
+        public void WorkflowExport(string path)
         {
-            IEnumerable<WorkflowNode> nodes1 = nodes.Where((WorkflowNode node) => node is ActivityNode && ((ActivityNode)node).status != ActivityNodeStatus.Done);
-            WorkflowData workflowModel = new WorkflowData(edges, nodes, base.Width, base.Height);
-            workflowModel.RemoveNode(nodes1.ToArray());
-            using FileStream fileStream = new FileStream(fileName1, FileMode.Create);
+            IEnumerable<WorkflowNode> unfinished = nodes.Where(node => node is ActivityNode actNode && actNode.status != ActivityNodeStatus.Done);
+            WorkflowData workflowData = new WorkflowData(edges, nodes, Width, Height);
+            workflowData.RemoveNode(unfinished.ToArray());
+            using FileStream fileStream = new FileStream(path, FileMode.Create);
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(WorkflowData));
-            xmlSerializer.Serialize(fileStream, workflowModel);
+            xmlSerializer.Serialize(fileStream, workflowData);
         }
 
         public string GetCommonAltName(IList<DataNode> dns)
@@ -1347,7 +1334,7 @@ namespace PerseusLibS.Workflow
         public MatrixData GetMatrixData(string selectedMatrixName)
         {
             KeyValuePair<int, IData2>[] matrixKvs = dataRepository
-                .Where((KeyValuePair<int, IData2> kv) => kv.Value.Name.Equals(selectedMatrixName)).ToArray();
+                .Where(kv => kv.Value.Name.Equals(selectedMatrixName)).ToArray();
             if (matrixKvs.Any())
             {
                 return (MatrixData)matrixKvs.First().Value;
@@ -1355,7 +1342,7 @@ namespace PerseusLibS.Workflow
             return null;
         }
 
-        public void SaveSession(string fileName1, Action<string> showMessage)
+        public void SaveSession(string path, Action<string> showMessage)
         {
             Serial = serial;
             string tempFileName = Path.GetTempFileName();
@@ -1394,7 +1381,7 @@ namespace PerseusLibS.Workflow
             {
                 fileStream.Close();
             }
-            File.Copy(tempFileName, fileName1, overwrite: true);
+            File.Copy(tempFileName, path, overwrite: true);
             File.Delete(tempFileName);
         }
 
@@ -1511,9 +1498,9 @@ namespace PerseusLibS.Workflow
             return dataIns;
         }
 
-        public static PerseusWorkflowModel ReadSession(string fileName1, Action<string> showMessage)
+        public static PerseusWorkflowModel ReadSession(string path, Action<string> showMessage)
         {
-            using (FileStream fileStream = new FileStream(fileName1, FileMode.Open, FileAccess.Read))
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 if (PerseusConstants.TryDeserializeVersion(fileStream, out var version))
                 {
@@ -1528,13 +1515,13 @@ namespace PerseusLibS.Workflow
                     return null;
                 }
             }
-            using (FileStream fileStream2 = new FileStream(fileName1, FileMode.Open, FileAccess.Read))
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                if (PerseusConstants.TryDeserializeSessionInfo(fileStream2, out PerseusWorkflowModel wm2))
+                if (PerseusConstants.TryDeserializeSessionInfo(fileStream, out PerseusWorkflowModel wm))
                 {
-                    serial = Math.Max(serial, wm2.Serial);
-                    wm2.RestoreCleanups();
-                    return wm2;
+                    serial = Math.Max(serial, wm.Serial);
+                    wm.RestoreCleanups();
+                    return wm;
                 }
                 showMessage("Failed to read session!");
                 return null;

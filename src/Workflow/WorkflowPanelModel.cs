@@ -10,9 +10,9 @@ namespace PerseusLibS.Workflow
     {
         public IMainWindow MainWindow { get; set; }
 
-        public override void EditProperties(float f, float f1)
+        public override void EditProperties(float x, float y)
         {
-            MainWindow.EditProperties(f, f1);
+            MainWindow.EditProperties(x, y);
         }
 
 

@@ -100,7 +100,7 @@ namespace PerseusLibS.Tests
         {
             public PerseusWorkflowModel WorkflowModel { get; set; }
             public bool UseAlternativeNames => true;
-            public void EditProperties(float f, float f1) { }
+            public void EditProperties(float x, float y) { }
         }
 
         /// <summary>
