@@ -379,13 +379,13 @@ namespace PerseusLibS {
         {
             switch (dataType) {
                 case DataType.Matrix:
-                    return (IToMatrix)GetPluginByName<IMatrixToMatrix>(name);
+                    return GetPluginByName<IMatrixToMatrix>(name);
                 case DataType.Sequence:
-                    return (IToMatrix)GetPluginByName<ISequenceToMatrix>(name);
+                    return GetPluginByName<ISequenceToMatrix>(name);
                 case DataType.Document:
-                    return (IToMatrix)GetPluginByName<IDocumentToMatrix>(name);
+                    return GetPluginByName<IDocumentToMatrix>(name);
                 case DataType.Image:
-                    return (IToMatrix)GetPluginByName<IImageToMatrix>(name);
+                    return GetPluginByName<IImageToMatrix>(name);
                 case DataType.Network:
                     return (IToMatrix)GetPluginByName<INetworkActivity>(name);
                 default:

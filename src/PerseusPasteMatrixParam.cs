@@ -34,8 +34,8 @@ namespace PerseusLibS
         }
 
         protected PerseusPasteMatrixParam(string name, string help, string url, bool visible,
-            string[] value, string[] default1, string filter)
-            : base(name, help, url, visible, value, default1) {
+            string[] value, string[] defaultValue, string filter)
+            : base(name, help, url, visible, value, defaultValue) {
             Filter = filter;
         }
 
@@ -64,11 +64,11 @@ namespace PerseusLibS
             p.FilterParameterValues = new List<Parameters[]>();
             if (FilterParameterValues != null) {
                 foreach (Parameters[] pp in FilterParameterValues) {
-                    Parameters[] p1 = new Parameters[pp.Length];
-                    for (int i = 0; i < p1.Length; i++) {
-                        p1[i] = (Parameters) pp[i].Clone();
+                    Parameters[] ppClone = new Parameters[pp.Length];
+                    for (int i = 0; i < ppClone.Length; i++) {
+                        ppClone[i] = (Parameters) pp[i].Clone();
                     }
-                    p.FilterParameterValues.Add(p1);
+                    p.FilterParameterValues.Add(ppClone);
                 }
             }
             return p;

@@ -16,8 +16,8 @@ namespace PerseusLibS.Cols {
         /// Returns the title of this column.
         /// </summary>
         public abstract string Title { get; }
-        public static PerseusAnnotationColumn ensg = new AnnotColumnEnsg(); //Ensemble gene IDs
-        public static PerseusAnnotationColumn enst = new AnnotColumnEnst(); //Ensembl trans script IDs
+        public static PerseusAnnotationColumn ensg = new AnnotColumnEnsg(); //Ensembl gene IDs
+        public static PerseusAnnotationColumn enst = new AnnotColumnEnst(); //Ensembl transcript IDs
         public static PerseusAnnotationColumn ensp = new AnnotColumnEnsp(); //Ensembl protein IDs
         public static PerseusAnnotationColumn geneName = new AnnotColumnGeneNames(); //Gene names
         internal static PerseusAnnotationColumn isoformId = new AnnotColumnIsoformIds(); //Isoform ids
@@ -43,7 +43,7 @@ namespace PerseusLibS.Cols {
         /// </summary>
         public abstract AnnotType Type { get; }
         /// <summary>
-        /// Replaces semicalons with pipes to ensure compatibility with Perseus's
+        /// Replaces semicolons with pipes to ensure compatibility with Perseus's
         /// parsing mechanism.
         /// </summary>
         internal static string[] Cleanup(string[] x) {
@@ -61,7 +61,7 @@ namespace PerseusLibS.Cols {
             return s.Replace(separator, "|");
         }
         /// <summary>
-        /// Return yhis annotation column's value as a string vector.
+        /// Return this annotation column's value as a string vector.
         /// </summary>
         public string[] GetValues(UniprotEntry entry, IAnnotationInfo uaf) {
             // A null or empty value gives an empty array rather than one empty string.

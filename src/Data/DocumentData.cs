@@ -86,10 +86,8 @@ namespace PerseusLibS.Data
         public override DataNode CreateDataNode()
         {
             var result = new DataNode(this);
-            var fillColor = PerseusConstants.documentFillColor;
-            var lineColor = PerseusConstants.documentLineColor;
-            result.FillColor = fillColor;
-            result.LineColor = lineColor;
+            result.FillColor = PerseusConstants.documentFillColor;
+            result.LineColor = PerseusConstants.documentLineColor;
             return result;
         }
 
@@ -324,12 +322,12 @@ namespace PerseusLibS.Data
         /// </summary>
         public override IData Copy(int id)
         {
-            DocumentData idataClone = new DocumentData(id);
-            Clone(idataClone);
-            idataClone.Text = Text?.ToList();
-            idataClone.Header = Header?.ToList();
-            idataClone.Type = Type?.ToList();
-            return idataClone;
+            DocumentData clone = new DocumentData(id);
+            Clone(clone);
+            clone.Text = Text?.ToList();
+            clone.Header = Header?.ToList();
+            clone.Type = Type?.ToList();
+            return clone;
         }
 
         /// <summary>

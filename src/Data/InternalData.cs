@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using BaseLibS.Graph;
 using BaseLibS.Param;
 using PerseusApi.Document;
@@ -96,9 +95,7 @@ namespace PerseusLibS.Data
         /// </summary>
         public virtual bool IsConsistent(out string errString)
         {
-            var builder = new StringBuilder();
-
-            errString = builder.ToString();
+            errString = "";
             return true;
         }
 

@@ -10,7 +10,7 @@ namespace PerseusLibS.Data.Category {
     /// <summary>
     /// CategoryVector implementation on ushort[][].
     /// If there are m distinct category values then the category indices run from 0 to m - 1.
-    /// Each category index referes to a string value in a dictionary.
+    /// Each category index refers to a string value in a dictionary.
     /// The implementation also implements serializable.
     /// </summary>
     [Serializable]
@@ -81,9 +81,8 @@ namespace PerseusLibS.Data.Category {
                     continue;
                 }
                 foreach (ushort value in t) {
-                    ushort val = value;
-                    if (!usedCatsSet.Contains(val)) {
-                        usedCatsSet.Add(val);
+                    if (!usedCatsSet.Contains(value)) {
+                        usedCatsSet.Add(value);
                     }
                 }
             }

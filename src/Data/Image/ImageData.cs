@@ -52,10 +52,10 @@ namespace PerseusLibS.Data.Image
             {
                 return false;
             }
-            var other2 = (ImageData)other;
-            // Equals(other2) binds to the base equality over IData, not back to this override, so
-            // there is no recursion here.
-            return Equals(other2) && this.SequenceEqual(other2);
+            var otherData = (ImageData)other;
+            // Equals(otherData) binds to the base equality over annotation rows and columns, not
+            // back to this override, so there is no recursion here.
+            return Equals(otherData) && this.SequenceEqual(otherData);
         }
 
         public override string ToString()
@@ -197,12 +197,11 @@ namespace PerseusLibS.Data.Image
             return (InternalData)((IImageMultiProcessing)processing).ProcessData(CastData(data), parameters, ref supplData, pinfo);
         }
 
-        public override InternalData MergeWithMatrixAction(IMergeWithMatrix processing, InternalData ndata, IMatrixData inMatrix, Parameters parameters, ProcessInfo pinfo, out IData[] supplTables)
+        public override InternalData MergeWithMatrixAction(IMergeWithMatrix processing, InternalData data, IMatrixData inMatrix, Parameters parameters, ProcessInfo pinfo, out IData[] supplTables)
         {
             supplTables = null;
-            // Works on ndata, which must be an IImageData, rather than on this instance.
-            InternalData output = (InternalData)((IImageMergeWithMatrix)processing).ProcessData((IImageData)ndata, inMatrix, parameters, ref supplTables, pinfo);
-            return output;
+            // Works on data, which must be an IImageData, rather than on this instance.
+            return (InternalData)((IImageMergeWithMatrix)processing).ProcessData((IImageData)data, inMatrix, parameters, ref supplTables, pinfo);
         }
 
         public override IAnalysisResult AnalysisAction(IAnalysis analysis, Parameters parameters, ProcessInfo pinfo)

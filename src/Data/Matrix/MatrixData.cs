@@ -74,9 +74,9 @@ namespace PerseusLibS.Data.Matrix {
         public override IData CreateNewInstance() {
             // The new instance is cleared right after construction, so it starts with fresh empty
             // indexers and an empty QualityName rather than any defaults.
-            var dx = new MatrixData();
-            dx.Clear();
-            return dx;
+            var result = new MatrixData();
+            result.Clear();
+            return result;
         }
 
         /// <summary>

@@ -40,8 +40,8 @@ namespace PerseusLibS.Data.Network {
                 return false;
             }
             NetworkData otherData = (NetworkData)other;
-            // Equality requires the same runtime type, whatever the base Equals(NetworkData) call
-            // checks, and also the same networks in the same order.
+            // Equality requires the same runtime type, whatever the base equality over annotation
+            // rows and columns checks, and also the same networks in the same order.
             return Equals(otherData) && this.SequenceEqual(otherData);
         }
 
@@ -76,13 +76,13 @@ namespace PerseusLibS.Data.Network {
                 nodeCounts.Add(network.Graph.NumberOfNodes);
                 edgeCounts.Add(network.Graph.NumberOfEdges);
             }
-            ExtendOrAddStringColumn(guids, "GUID", "unique network Id");
-            ExtendOrAddStringColumn(names, "Name", "Name of the network");
-            ExtendOrAddNumericColumn(nodeCounts, "Nodes", "Number of nodes in the network");
-            ExtendOrAddNumericColumn(edgeCounts, "Edges", "Number of edges in the network");
+            ExtendOrAddStringRow(guids, "GUID", "unique network Id");
+            ExtendOrAddStringRow(names, "Name", "Name of the network");
+            ExtendOrAddNumericRow(nodeCounts, "Nodes", "Number of nodes in the network");
+            ExtendOrAddNumericRow(edgeCounts, "Edges", "Number of edges in the network");
         }
 
-        private void ExtendOrAddStringColumn(List<string> values, string valueName, string valueDescription = "") {
+        private void ExtendOrAddStringRow(List<string> values, string valueName, string valueDescription = "") {
             // The row name match here is exact and case-sensitive. IsConsistent and Clone look
             // rows up ignoring case. If a row exists as "guid", it is not extended here, and a new
             // "GUID" row is added next to it.
@@ -96,7 +96,7 @@ namespace PerseusLibS.Data.Network {
             }
         }
 
-        private void ExtendOrAddNumericColumn(List<double> values, string valueName, string valueDescription = "") {
+        private void ExtendOrAddNumericRow(List<double> values, string valueName, string valueDescription = "") {
             int idx = NumericRowNames.FindIndex(x => x.Equals(valueName));
             if (idx >= 0) {
                 NumericRows[idx] = NumericRows[idx].Concat(values).ToArray();
